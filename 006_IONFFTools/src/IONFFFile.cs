@@ -37,8 +37,7 @@ namespace IONFF_Tools
             }
 
             byte[] tBytes = new byte[8];
-            pStream.Read(tBytes, 0, 8);
-            if (tBytes.Length != 8)
+            if (pStream.Read(tBytes, 0, 8) != 8)
             {
                 throw new IONFFFormatException("Insufficent bytes in stream");
             }

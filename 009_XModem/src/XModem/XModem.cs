@@ -147,8 +147,8 @@ namespace XModem
         #region "Utility methods"
 
         /// <summary>
-        /// Working fields shared by the send path; startTrans reads len and packetno as left by the
-        /// previous call.
+        /// Working fields shared by the send path; SendFile sets len and packetno back to the start
+        /// of each file.
         /// </summary>
         protected int i;
         protected int len;
@@ -202,7 +202,7 @@ namespace XModem
             int retry = 0;
 
             // Tell the port to tell the sender what kind of data we want
-            _WriteByte(_transferChar);
+            _WriteByte(useCRC ? _transferChar : NAK);
             WelreRex.Logging.ApplicationLogger.Instance.Log("Receiving File, Try #1", WelreRex.Logging.ApplicationLogger.Severity.Debug);
 
             // retry counts consecutive failures only; a good block header resets it to 0.
@@ -453,6 +453,8 @@ namespace XModem
         {
             _tfer_in_progress = true;
             retry = 0;
+            len = 0;
+            packetno = 1;
 
             while (retry < 16)
             {
