@@ -85,9 +85,12 @@ namespace EvtaTec
 
         public override string ToString()
         {
-            // Deg is formatted with "0", which rounds, so 48.9 prints as 49 even though Min reads
-            // 54.
-            return string.Format("{0:0} {1:0}' {2:0.00####}''{3}", Deg, Min, Sec, Hemisphere);
+            // Works on whole seconds of the absolute value, rounded to the six decimals shown, so
+            // 48.9 prints as 48 54' 0.00'' and a southern value as the mirror of the northern one.
+            double secs = Math.Round(Math.Abs(_Latitude) * 3600.0, 6);
+            double deg = Math.Floor(secs / 3600.0);
+            double min = Math.Floor((secs - deg * 3600.0) / 60.0);
+            return string.Format("{0:0} {1:0}' {2:0.00####}''{3}", deg, min, secs - deg * 3600.0 - min * 60.0, Hemisphere);
         }
     } // end public class Latitude
 
@@ -164,7 +167,10 @@ namespace EvtaTec
 
         public override string ToString()
         {
-            return string.Format("{0:0} {1:0}' {2:0.00####}''{3}", Deg, Min, Sec, Hemisphere);
+            double secs = Math.Round(Math.Abs(_Longitude) * 3600.0, 6);
+            double deg = Math.Floor(secs / 3600.0);
+            double min = Math.Floor((secs - deg * 3600.0) / 60.0);
+            return string.Format("{0:0} {1:0}' {2:0.00####}''{3}", deg, min, secs - deg * 3600.0 - min * 60.0, Hemisphere);
         }
     } // end class Longitude
 
@@ -279,7 +285,7 @@ namespace EvtaTec
         #endregion public properties
     }
 
-    public class mapCoursePoint
+    public class mapCoursePoint : IComparable
     {
         private uint _unIndex;
         private double _dLatitude;
@@ -324,6 +330,14 @@ namespace EvtaTec
             return false;
         }
         #endregion "Operators"
+
+        /// <summary>
+        /// Orders course points by their index along the course, which is what Sort uses.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return _unIndex.CompareTo(((mapCoursePoint)obj)._unIndex);
+        }
 
         #region Getter/Setter
         public uint index
@@ -374,8 +388,7 @@ namespace EvtaTec
         } // end Clear
 
         /// <summary>
-        /// ArrayList.Sort uses IComparable, which mapCoursePoint does not implement, so Sort throws
-        /// once the list holds two or more points.
+        /// Puts the points in course order, by mapCoursePoint.index.
         /// </summary>
         public void Sort()
         {

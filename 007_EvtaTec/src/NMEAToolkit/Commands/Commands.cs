@@ -42,9 +42,9 @@ namespace NMEAToolkit.Commands
                                     _Second.ToString() + "," + _MSec.ToString() + "," + _X.ToString() + "," +
                                       _Y.ToString() + "," +
                                       _Z.ToString() + "*"));
-            // Each sentence ends with Environment.NewLine, which is CR LF on Windows, so the
-            // device sees a line terminator after the checksum.
-            return strReturn + System.Environment.NewLine;
+            // Each sentence ends with CR LF, so the device sees a line terminator after the
+            // checksum on every platform.
+            return strReturn + "\r\n";
         }
     }
 
@@ -63,7 +63,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC(String.Format("$AGMCOMM,SETTRIGGER*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -80,7 +80,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,GETPASSES*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -96,7 +96,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC(String.Format("$AGMCOMM,POWERGETSTAT*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -128,10 +128,9 @@ namespace NMEAToolkit.Commands
             else
                 strOnOff = "0";
             string strReturn = NMEAStringTools.AddCRC(
-                String.Format(
                     "$AGMCOMM,POWERCTRL," + _Device + "," +
-                                    strOnOff + "*"));
-            return strReturn + System.Environment.NewLine;
+                                    strOnOff + "*");
+            return strReturn + "\r\n";
         }
     }
 
@@ -176,7 +175,7 @@ namespace NMEAToolkit.Commands
 
             string strReturn = NMEAStringTools.AddCRC(
                 "$AGMCOMM,FSDIR," + _BaseDirectory + "," + recursiveSTR + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -203,7 +202,7 @@ namespace NMEAToolkit.Commands
             string strReturn =
                 NMEAStringTools.AddCRC(
                     "$AGMCOMM,FSDELETE," + _Path + "," + recursiveSTR + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -225,7 +224,7 @@ namespace NMEAToolkit.Commands
             string strReturn =
                 NMEAStringTools.AddCRC(
                     "$AGMCOMM,FSMKDIR," + _Path + "," + _Name + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -272,9 +271,9 @@ namespace NMEAToolkit.Commands
         {
             string strReturn =
                 NMEAStringTools.AddCRC(
-                    String.Format("$AGMCOMM,OPENDATAREAD," + _FileName +
-                    "," + _StartPoint.ToString() + "*"));
-            return strReturn + System.Environment.NewLine;
+                    "$AGMCOMM,OPENDATAREAD," + _FileName +
+                    "," + _StartPoint.ToString(System.Globalization.CultureInfo.InvariantCulture) + "*");
+            return strReturn + "\r\n";
         }
     }
 
@@ -292,7 +291,7 @@ namespace NMEAToolkit.Commands
             string strReturn =
                 NMEAStringTools.AddCRC(
                     String.Format("$AGMCOMM,CLOSEDATAREAD*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -304,7 +303,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,AGMDISCONNECT*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -353,7 +352,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC(
                 String.Format("$AGMCOMM,GETDEFAULT," + _ParamType.ToString() + "*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -396,7 +395,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC(
                 String.Format("$AGMCOMM,GETPARAM," + _ParamType.ToString() + "*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -452,7 +451,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC(
                 String.Format("$AGMCOMM,GETSTATE," + _StateType.ToString() + "*"));
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -493,8 +492,8 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC(
-                String.Format("$AGMCOMM,SETDEFAULT," + _ParamType.ToString() + "," + _ParamValue + "*"));
-            return strReturn + System.Environment.NewLine;
+                "$AGMCOMM,SETDEFAULT," + _ParamType.ToString() + "," + _ParamValue + "*");
+            return strReturn + "\r\n";
         }
     }
 
@@ -535,7 +534,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC(
                 "$AGMCOMM,SETPARAM," + _ParamType.ToString() + "," + _ParamValue + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -551,7 +550,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,STARTMONITOR*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -567,7 +566,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,STOPMONITOR*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -641,7 +640,7 @@ namespace NMEAToolkit.Commands
                 yesno = "$AGMCOMM,SETSTREAM," + type + ",0*";
 
             string strReturn = NMEAStringTools.AddCRC(yesno);
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
         #endregion
 
@@ -660,7 +659,7 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,SDFORMAT*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -685,7 +684,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,XFERPUSH," +
                 _FilePath + "," + _FileSize.ToString() + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -724,7 +723,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,XFERPULL," +
                 _FileName + "," + _StartOffset.ToString() + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -772,7 +771,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,XFERPULLDATA," +
                 _FileName + "," + _StartIndex.ToString() + "," + _EndIndex.ToString() + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -801,7 +800,7 @@ namespace NMEAToolkit.Commands
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,FILLINAND," +
                 _BytesToLeaveFree.ToString() + "*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
         }
     }
 
@@ -817,7 +816,127 @@ namespace NMEAToolkit.Commands
         public override string GetSentence()
         {
             string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,STOPFILLINAND*");
-            return strReturn + System.Environment.NewLine;
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Asks for the unit's clock; the answer is CURRENTTIME.
+    /// </summary>
+    public class GETCURRENTTIME : NMEACommand
+    {
+        public override string ToString()
+        {
+            return "GETCURRENTTIME";
+        }
+        public GETCURRENTTIME()
+        {
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,GETCURRENTTIME*");
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Clears the wake alarm; the unit answers WAKEALARMSTAT with the alarm flag off.
+    /// </summary>
+    public class CLEARWAKEALARM : NMEACommand
+    {
+        public override string ToString()
+        {
+            return "CLEARWAKEALARM";
+        }
+        public CLEARWAKEALARM()
+        {
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,CLEARWAKEALARM*");
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Sets the wake alarm. Only the day of the month and the time of day are sent, as plain ints,
+    /// in the order the unit reports them back in WAKEALARMSTAT; the year and month are left to
+    /// the unit.
+    /// </summary>
+    public class SETWAKEALARM : NMEACommand
+    {
+        DateTime _WakeTime;
+        public override string ToString()
+        {
+            return "SETWAKEALARM";
+        }
+        public SETWAKEALARM(DateTime pWakeTime)
+        {
+            _WakeTime = pWakeTime;
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,SETWAKEALARM," +
+                _WakeTime.Day.ToString() + "," + _WakeTime.Hour.ToString() + "," +
+                _WakeTime.Minute.ToString() + "," + _WakeTime.Second.ToString() + "*");
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Tells the unit to shut down after the host disconnects.
+    /// </summary>
+    public class SHUTDOWN : NMEACommand
+    {
+        public override string ToString()
+        {
+            return "SHUTDOWN";
+        }
+        public SHUTDOWN()
+        {
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,SHUTDOWN*");
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Lets the unit run a session without a GPS fix; the answer is STATERTCTIME.
+    /// </summary>
+    public class SETNONGPSSESSION : NMEACommand
+    {
+        public override string ToString()
+        {
+            return "SETNONGPSSESSION";
+        }
+        public SETNONGPSSESSION()
+        {
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,SETNONGPSSESSION*");
+            return strReturn + "\r\n";
+        }
+    }
+
+    /// <summary>
+    /// Connects the unit to the headset stored in HFPADDRESS; the answer is STATEHFP.
+    /// </summary>
+    public class HFPCONNECT : NMEACommand
+    {
+        public override string ToString()
+        {
+            return "HFPCONNECT";
+        }
+        public HFPCONNECT()
+        {
+        }
+        public override string GetSentence()
+        {
+            string strReturn = NMEAStringTools.AddCRC("$AGMCOMM,HFPCONNECT*");
+            return strReturn + "\r\n";
         }
     }
 }
