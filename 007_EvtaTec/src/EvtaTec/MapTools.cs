@@ -177,9 +177,9 @@ namespace EvtaTec
     public class MapTools
     {
         /// <summary>
-        /// Despite the parameter names, the first argument of each pair is used as latitude and the
-        /// second as longitude. Callers must pass values in the order the math uses. The result is
-        /// normalised to the range 0 up to but not including 360.
+        /// Only the local names are swapped: lat1/lat2 hold the longitudes and lon1/lon2 the
+        /// latitudes, so the parameters are used as named. The result is normalised to the range 0
+        /// up to but not including 360.
         /// </summary>
         public static double getBearingDegrees(double dLon1, double dLat1, double dLon2, double dLat2)
         {
