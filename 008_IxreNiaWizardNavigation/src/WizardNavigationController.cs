@@ -186,6 +186,7 @@ namespace IxreNia.WizardNavigation
             {
                 nextPaneIndex = currentPaneIndex+1;
             }
+            else nextPaneIndex = currentPaneIndex;
             this._UpdateUI(); // Which will do all the hard stuff
             // generally you will be overloading it here and then calling base.NextPane(); at the end
         }
@@ -196,6 +197,7 @@ namespace IxreNia.WizardNavigation
             {
                 nextPaneIndex = currentPaneIndex - 1;
             }
+            else nextPaneIndex = currentPaneIndex;
             _UpdateUI();
         }
 

@@ -161,7 +161,7 @@ namespace AGMDataTools
             {
                 _Header = new DataFileHeader(_BinFile);
             }
-            catch (DataFileReadException)
+            catch (Exception)
             {
                 Close();
                 throw;
@@ -175,7 +175,7 @@ namespace AGMDataTools
                     _PassageHeader = new DataFilePassageHeader(_BinFile);
                     HeaderSection += DataFilePassageHeader.Size;
                 }
-                catch (DataFileReadException)
+                catch (Exception)
                 {
                     Close();
                     throw;
@@ -190,10 +190,10 @@ namespace AGMDataTools
             }
             // The size check uses the full remainder after the headers, so a passage file must
             // still have a data section that is a whole number of 50-byte records. For example,
-            // 100 + 50 + 5000 bytes passes, but 100 + 50 + 5010 fails. This failure does not close
-            // the reader.
+            // 100 + 50 + 5000 bytes passes, but 100 + 50 + 5010 fails.
             if ((FileLength - HeaderSection) <= 0 || (FileLength - HeaderSection) % DataFileRecord.Size > 0)
             {
+                Close();
                 throw new DataFileFormatException("Bad File Size");
             }
 
@@ -353,9 +353,7 @@ namespace AGMDataTools
                     if (dataReader.Record.Ant < Hmin) Hmin = dataReader.Record.Ant;
 
                     ACqty += (dataReader.Record.AntToneLock & 1);
-                    // Bit 2 is added as its raw value, so each record with that flag adds 2 to
-                    // OLqty, not 1.
-                    OLqty += (dataReader.Record.AntToneLock & 2);
+                    OLqty += (dataReader.Record.AntToneLock >> 1) & 1;
                     Dqty += dataReader.Record.AntLockDig;
                 }
                 // Averages use truncating integer division of the 64-bit sums.
@@ -796,14 +794,15 @@ namespace AGMDataTools
                 if (now > lastDateTime)
                 {
                     TimeSpan mydiff = now.Subtract(lastDateTime);
-                    // Only a blank line is written per elapsed 50 ms, and only the Milliseconds
-                    // component counts, so gaps of a second or more are understated. For example,
-                    // 1.2 s writes 4 lines.
+                    // A blank line is written per elapsed 50 ms before the entry, and only the
+                    // Milliseconds component counts, so gaps of a second or more are understated.
+                    // For example, 1.2 s writes 4 lines.
                     for (int i = 0; i < mydiff.Milliseconds / 50; i++)
                     {
                         log.WriteLine("");
                     }
                 }
+                log.WriteLine(now.ToString("HH:mm:ss.fff ") + action);
                 lastDateTime = now;
             }
             catch (Exception) { }

@@ -15,7 +15,7 @@ namespace WelreRex
             // Plus signs are escaped before spaces become "+", so only the added "+" stand for
             // spaces: "a b+c" gives "a+b%2Bc", and "x/y" gives "x%2Fy".
             return url_to_clean
-                   .Replace("%", "<HM_PERCENT>25") // % -> must be the first one!
+                   .Replace("%", "%25") // % -> must be the first one!
                    .Replace(";", "%3B")
                    .Replace("?", "%3F")
                    .Replace("/", "%2F")
@@ -29,8 +29,7 @@ namespace WelreRex
                    .Replace(" ", "+")
                    .Replace("<", "%3C")
                    .Replace(">", "%3E")
-                   .Replace("~", "%7E")
-                   .Replace("<HM_PERCENT>", "%"); // restore % last
+                   .Replace("~", "%7E");
         }
     }
 }

@@ -221,13 +221,15 @@ namespace WelreRex.AppSettings
                 if (t == null)
                     t = Type.GetType(type + ", System.Drawing, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 
-                if (type != null)
+                if (t != null)
                 {
                     System.Xml.Serialization.XmlSerializer ser = new System.Xml.Serialization.XmlSerializer(t);
                     o = ser.Deserialize(xml);
                 }
+                else
+                    xml.Skip();
                 xml.Read();
-                return true;
+                return t != null;
             }
 
             // Each ReadElementContentAs call consumes the whole Setting element, so no extra Read
@@ -244,9 +246,21 @@ namespace WelreRex.AppSettings
                 return true;
             }
 
-            if (type == typeof(short).FullName || type == typeof(Int32).FullName || type == typeof(long).FullName)
+            if (type == typeof(Int32).FullName)
             {
                 o = xml.ReadElementContentAsInt();
+                return true;
+            }
+
+            if (type == typeof(short).FullName)
+            {
+                o = (short)xml.ReadElementContentAsInt();
+                return true;
+            }
+
+            if (type == typeof(long).FullName)
+            {
+                o = xml.ReadElementContentAsLong();
                 return true;
             }
 
@@ -434,6 +448,9 @@ namespace WelreRex.AppSettings
                 xml.WriteStartElement("Values");
                 foreach (string key in _settings.Keys)
                 {
+                    if (_settings[key] == null)
+                        continue;
+
                     xml.WriteStartElement("Setting");
 
                     xml.WriteStartAttribute("Key");

@@ -370,9 +370,8 @@ namespace WelreRex.Zip
                         fi.Directory.Create();
                     }
 
-                    // Only names with an extension get a file written. A name without one only
-                    // gets its folder.
-                    if (fi.Extension.Length > 0)
+                    // Only file entries get a file written. A folder entry only gets its folder.
+                    if (theEntry.IsFile)
                     {
                         System.IO.FileStream streamWriter = System.IO.File.Create(fi.FullName);
 
