@@ -435,7 +435,6 @@ namespace ArmadilloWizardLib.Data
                 else
                 {
                     TimeStampUTC = _ProcessTimeSlice(ref bytes, ref offset);
-                    TimeStampUTC = Armadillo_Util.GetUTCTimeFromGPSTime(TimeStamp);
                 }
 
                 //amr
@@ -1363,8 +1362,8 @@ namespace ArmadilloWizardLib.Data
             System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
 
             // With skip=true the header is only read past, so the user values already held are
-            // kept and only the slices are reloaded.
-            this._LoadHeader(reader, true);
+            // kept and only the slices are reloaded. With no header held yet it is read in full.
+            this._LoadHeader(reader, this.Header != null);
             this._LoadData(reader);
         }
 
@@ -1487,6 +1486,7 @@ namespace ArmadilloWizardLib.Data
                     Data.Add(slice);
             }
             while (stream.Position < stream.Length);
+            this.DataCount = Data.Count;
 
 
             // Back-correction is skipped for a default header, because its stamps cannot be
@@ -1711,12 +1711,12 @@ namespace ArmadilloWizardLib.Data
         #region Writers
 
         /// <summary>
-        /// Save needs slices to write, so an empty data list is loaded first. The read-only flag is
-        /// cleared before FileMode.Create truncates the file, then set again afterwards.
+        /// Save needs slices to write, so an empty data list of a converted file is loaded first. The
+        /// read-only flag is cleared before FileMode.Create truncates the file, then set again afterwards.
         /// </summary>
         public override void Save()
         {
-            if (this.Data.Count == 0)
+            if (this.Data.Count == 0 && this.TypeOfFile == FileType.Converted)
                 LoadData();
 
             if (File.Exists(FilePath))

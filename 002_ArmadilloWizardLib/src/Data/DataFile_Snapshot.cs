@@ -108,7 +108,7 @@ namespace ArmadilloWizardLib.Data
             public DateTime Timestamp_GPS { get; set; } = DateTime.MinValue;
 
             /// <summary>
-            /// UTC is derived on every read by adding the leap seconds for the stored GPS time.
+            /// UTC is derived on every read by subtracting the leap seconds for the stored GPS time.
             /// Only Timestamp_GPS is stored and written to disk.
             /// </summary>
             public DateTime Timestamp_UTC
@@ -116,7 +116,7 @@ namespace ArmadilloWizardLib.Data
                 get
                 {
                     int leap = Armadillo_Util.GetLeapSeconds(Timestamp_GPS);
-                    return Timestamp_GPS.AddSeconds(leap);
+                    return Timestamp_GPS.AddSeconds(-1 * leap);
                 }
                 // The leap second count is looked up from the stored GPS time before it changes,
                 // not from the new value.
@@ -124,7 +124,7 @@ namespace ArmadilloWizardLib.Data
                 {
                     int leap = Armadillo_Util.GetLeapSeconds(Timestamp_GPS);
                     
-                    Timestamp_GPS = value.AddSeconds(-1 * leap);
+                    Timestamp_GPS = value.AddSeconds(leap);
                 }
             }
             
@@ -505,7 +505,7 @@ namespace ArmadilloWizardLib.Data
             // The read-only check comes before FileMode.Create, so a protected file is not
             // truncated before the error.
             FileInfo info = new FileInfo(this.FilePath);
-            if (info.IsReadOnly)
+            if (info.Exists && info.IsReadOnly)
             {
                 throw new Exception("Cannot save this file. It is marked as Read-Only.");
             }
@@ -808,7 +808,7 @@ namespace ArmadilloWizardLib.Data
                     this.Classification  = (PassClassification)rdr.ReadInt32();
                 }
 
-                SelectedPassTime = new DateTime(rdr.ReadInt64());
+                SelectedPassTime = DateTime.FromBinary(rdr.ReadInt64());
                 // The UTC-to-GPS fix and the offset fix below apply in sequence to files of
                 // version 3 or lower, the same as for samples.
                 if (DataVersion < 4)
@@ -934,10 +934,8 @@ namespace ArmadilloWizardLib.Data
         {
             String val = "Pass Data: ";
 
-            // Count is the number of sensor lists, not samples. After _InitializeSensorLists it is
-            // never 0, so an empty snapshot takes the else branch and uses the MinValue start
-            // time.
-            if (this.Data.Count == 0)
+            // DataCount is the number of samples over all sensor lists.
+            if (this.DataCount == 0)
             {
                 val += "Empty";
                 return val;

@@ -93,6 +93,8 @@ namespace ArmadilloWizardLib.Data
         /// <returns>Whether the two objects are equal.</returns>
         public override bool Equals(object obj)
         {
+            if (obj == null)
+                return false;
             if (obj.GetType() == typeof(JobNumber))
             {
                 JobNumber other = (JobNumber)obj;
