@@ -83,12 +83,17 @@ namespace ArmadilloWizard.Tests.WelreRex
                 listener.Start();
                 Thread server = new Thread(() =>
                 {
-                    HttpListenerContext ctx = listener.GetContext();
-                    ctx.Response.ContentType = "image/png";
-                    ctx.Response.ContentLength64 = png.Length;
-                    ctx.Response.OutputStream.Write(png, 0, png.Length);
-                    ctx.Response.Close();
+                    try
+                    {
+                        HttpListenerContext ctx = listener.GetContext();
+                        ctx.Response.ContentType = "image/png";
+                        ctx.Response.ContentLength64 = png.Length;
+                        ctx.Response.OutputStream.Write(png, 0, png.Length);
+                        ctx.Response.Close();
+                    }
+                    catch (Exception) { }   // listener closed by a failed test
                 });
+                server.IsBackground = true;
                 server.Start();
 
                 using (Image img = WebHelper.DownloadImage("http://127.0.0.1:" + port + "/a.png", 5000))
