@@ -154,6 +154,7 @@ namespace ArmadilloWizardLib.Dialogs
                 if (wizardController2 != null) {
                     wizardController2.StopWizard();
                     wizardController2.WizardDone -= new WizardNavigationController.WizardDoneHandler(WizardDone);
+                    wizardController2.RequestFormClose -= new WizardNavigationController.RequestEventHandler(OnRequestFormClose);
                 }
 
                 wizardController2 = newController;
@@ -165,6 +166,8 @@ namespace ArmadilloWizardLib.Dialogs
                     WizardController2.UpdatePrev += new WizardNavigationController.UpdatePrevHandler(OnUpdatePrev);
                     WizardController2.UpdateCancel += new WizardNavigationController.UpdateCancelHandler(OnUpdateCancel);
                     WizardController2.UpdateRefresh += new WizardNavigationController.UpdateRefreshHandler(OnUpdateRefresh);
+                    // The AGM2 wizard asks for the dialog to close once its port is chosen.
+                    WizardController2.RequestFormClose += new WizardNavigationController.RequestEventHandler(OnRequestFormClose);
                 }
 
                 Utility.SetupThemeForInfragisticsControls(this);
@@ -349,6 +352,16 @@ namespace ArmadilloWizardLib.Dialogs
             }
 
             Button_Next.Text    = s;
+        }
+
+        private void OnRequestFormClose(DialogResult res)
+        {
+            if (this.InvokeRequired == true) {
+                this.BeginInvoke(new WizardNavigationController.RequestEventHandler(OnRequestFormClose), res);
+                return;
+            }
+
+            DialogResult = res;
         }
 
         //

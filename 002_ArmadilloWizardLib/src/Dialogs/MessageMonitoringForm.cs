@@ -438,7 +438,7 @@ namespace ArmadilloWizardLib.Dialogs
         {
             foreach (AGMInfo agm in _agmManager.SelectedAGMs)
             {
-                SetParam btAddr = new SetParam(PARAMETERS.BLUETOOTHADDRESS, "02:00:00:00:00:01");
+                SetParam btAddr = new SetParam(PARAMETERS.HFPADDRESS, "02:00:00:00:00:01");
                 if (!_agmManager.SendCommand(agm, btAddr.Sentence, false))
                 {
                     ListBox_Messages.Items.Add(agm.AGMName + ": FAILED to send " + btAddr.Sentence );
@@ -450,7 +450,7 @@ namespace ArmadilloWizardLib.Dialogs
         {
             foreach (AGMInfo agm in _agmManager.SelectedAGMs)
             {
-                SetParam btAddr = new SetParam(PARAMETERS.BLUETOOTHADDRESS, "00:11:22:33:44:55");
+                SetParam btAddr = new SetParam(PARAMETERS.HFPADDRESS, "00:11:22:33:44:55");
                 if (!_agmManager.SendCommand(agm, btAddr.Sentence, false))
                 {
                     ListBox_Messages.Items.Add(agm.AGMName + ": FAILED to send " + btAddr.Sentence );
@@ -462,7 +462,7 @@ namespace ArmadilloWizardLib.Dialogs
         {
             foreach (AGMInfo agm in _agmManager.SelectedAGMs)
             {
-                SetParam btPin = new SetParam(PARAMETERS.BLUETOOTHPINCODE, "0000");
+                SetParam btPin = new SetParam(PARAMETERS.HFPPASSKEY, "0000");
                 if (!_agmManager.SendCommand(agm, btPin.Sentence, false))
                 {
                     ListBox_Messages.Items.Add(agm.AGMName + ": FAILED to send " + btPin.Sentence );
@@ -486,7 +486,7 @@ namespace ArmadilloWizardLib.Dialogs
         {
             foreach (AGMInfo agm in _agmManager.SelectedAGMs)
             {
-                SetParam btAddr = new SetParam(PARAMETERS.BLUETOOTHADDRESS, "02:00:00:00:00:02");
+                SetParam btAddr = new SetParam(PARAMETERS.HFPADDRESS, "02:00:00:00:00:02");
                 if (!_agmManager.SendCommand(agm, btAddr.Sentence, false))
                 {
                     ListBox_Messages.Items.Add(agm.AGMName + ": FAILED to send " + btAddr.Sentence );

@@ -140,6 +140,14 @@ namespace ArmadilloWizardLib.Dialogs
     /// </summary>
     protected void _CreateTreeViewNodes()
     {
+      // A rebuild starts from an empty tree, so no group is added twice and no node keeps its old
+      // parent.
+      foreach (UltraTreeNode groupNode in this.tree_Info.Nodes)
+      {
+        groupNode.Nodes.Clear();
+      }
+      this.tree_Info.Nodes.Clear();
+
       // Versions
       UltraTreeNode versionsNode = new UltraTreeNode("Versions");
       versionsNode.Nodes.Add(this._nodeFirmwareVersion);
@@ -608,7 +616,7 @@ namespace ArmadilloWizardLib.Dialogs
       if(e.NewSelections.Contains(this._nodeGPSPosition))
       {
         // Open Google Maps
-        System.Diagnostics.Process.Start("http://maps.google.com/maps?q=[LAT],[LON]&iwloc=A&hl=en".Replace("[LAT]", this._agm.GPSInfo.Latitude.ToString()).Replace("[LON]", this._agm.GPSInfo.Longitude.ToString()));
+        System.Diagnostics.Process.Start("http://maps.google.com/maps?q=[LAT],[LON]&iwloc=A&hl=en".Replace("[LAT]", this._agm.GPSInfo.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture)).Replace("[LON]", this._agm.GPSInfo.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture)));
         return;
       }
 

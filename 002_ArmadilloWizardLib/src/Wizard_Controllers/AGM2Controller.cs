@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using IxreNia.WizardNavigation;
 using ArmadilloWizardLib.Wizard_Pages;
 using ArmadilloWizardLib.Comm;
-using ArmadilloWizardLib.Wizard_Pages.Panel_CommunicationSelection;
 
 namespace ArmadilloWizardLib.Wizard_Controllers
 {
@@ -145,7 +144,10 @@ namespace ArmadilloWizardLib.Wizard_Controllers
         {
             if (this.currentPane == this.pane_ChooseAGMs)
             {
-                // This creates a port entry from the pane's current selection with no check here.
+                // Without a port there is nothing to add, so the wizard stays open.
+                if (pane_ChooseAGMs.SelectedPort == null)
+                    return;
+
                 // The entry is added to the manager before the form closes with OK, so the caller
                 // reads it from AGMManager.SelectedAGMs.
                 AGM2SerialPortInfo agm = new AGM2SerialPortInfo(pane_ChooseAGMs.SelectedPort);

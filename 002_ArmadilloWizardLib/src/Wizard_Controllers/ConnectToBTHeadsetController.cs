@@ -8,7 +8,6 @@ using WelreRex.Logging;
 
 using ArmadilloWizardLib.Comm;
 using ArmadilloWizardLib.Wizard_Pages;
-using ArmadilloWizardLib.Wizard_Pages.Panel_ChooseAGMs;
 
 using GarlaRo.Dialogs;
 
@@ -41,10 +40,10 @@ namespace ArmadilloWizardLib.Wizard_Controllers
             CacheFileLocation = cacheFileLocation;
         }
         /// <summary>
-        /// This property is write-only and is not an override. The summary pane gets the value only
-        /// when it is set through this type.
+        /// This property is write-only. It overrides the base member, so the summary pane gets the
+        /// value also when it is set through an AGMController reference.
         /// </summary>
-        public bool IsAuthenticatedUser
+        public override bool IsAuthenticatedUser
         {
             set
             {

@@ -35,10 +35,10 @@ namespace ArmadilloWizardLib.Wizard_Controllers
             CacheFileLocation = cacheFileLocation;
         }
         /// <summary>
-        /// This property is write-only and hides the base member rather than overriding it. The
-        /// summary pane is updated only when it is set through this type.
+        /// This property is write-only. It overrides the base member, so the summary pane gets the
+        /// value also when it is set through an AGMController reference.
         /// </summary>
-        public bool IsAuthenticatedUser
+        public override bool IsAuthenticatedUser
         {
             set
             {

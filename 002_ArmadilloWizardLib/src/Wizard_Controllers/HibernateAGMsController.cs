@@ -13,7 +13,6 @@ using NMEAToolkit.Commands;
 
 using ArmadilloWizardLib.Comm;
 using ArmadilloWizardLib.Wizard_Pages;
-using ArmadilloWizardLib.Wizard_Pages.Panel_ChooseAGMs;
 
 using GarlaRo.Dialogs;
 
@@ -106,6 +105,9 @@ namespace ArmadilloWizardLib.Wizard_Controllers
         {
             if (currentPane == pane_ChooseAGMs)
             {
+                // The AGM may have changed, so its time is read again on the time pane.
+                _agmCurrentTime = DateTime.MinValue;
+
                 foreach (AGMInfo agm in agmManager.SelectedAGMs)
                 {
                     ThreadPool.QueueUserWorkItem(
@@ -231,7 +233,8 @@ namespace ArmadilloWizardLib.Wizard_Controllers
             //Already received current time?
             if (_agmCurrentTime != DateTime.MinValue)
             {
-                // Returning to this pane does not ask the device again once a time is held.
+                // The time is cleared whenever the AGM list is left, so a held time was read for
+                // this AGM already.
                 return;
             }
 
@@ -246,8 +249,9 @@ namespace ArmadilloWizardLib.Wizard_Controllers
 
             AGMInfo agm = agmManager.SelectedAGMs[0];
 
-            //Save the agms time offset
-            pane_ChooseTime.OffsetHours = agm.TimeOffset;
+            //Save the agms time offset (double.MinValue means the AGM did not report one)
+            if (agm.TimeOffset != double.MinValue)
+                pane_ChooseTime.OffsetHours = agm.TimeOffset;
 
             //Add handler that receives current time
             agmManager.NMEA_CURRENTTIMEReceived += new NMEA_CURRENTTIMEHandler(agmManager_NMEA_CURRENTTIMEReceived);

@@ -117,6 +117,7 @@ namespace ArmadilloWizardLib.Wizard_Pages {
       while (_stillPolling) {
         if (_agmMgr == null) {
           ApplicationLogger.Instance.Log(agm.AGMName + ": No AGM Manager. Cannot poll AGM", ApplicationLogger.Severity.Info);
+          Thread.Sleep(100);
           continue;
         }
 
@@ -136,7 +137,7 @@ namespace ArmadilloWizardLib.Wizard_Pages {
           if (!_agmMgr.SendCommand(agm, cmd.Sentence, false)) ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to request GPS State.");
 
           // GPS Fix
-          cmd = new GetState(GetState.STATES.GPAMC);
+          cmd = new GetState(GetState.STATES.GPSFIX);
           if (!_agmMgr.SendCommand(agm, cmd.Sentence, false)) ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to request GPS Fix Information.");
 
           // INAND State

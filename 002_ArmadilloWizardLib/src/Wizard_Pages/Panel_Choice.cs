@@ -112,7 +112,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
                     string choice = _Choices[i];
                     RadioButton btn = new RadioButton();
                     btn.Parent = this;
-                    btn.CheckedChanged += new EventHandler(btn_CheckedChanged);
+                    btn.CheckedChanged += new System.EventHandler(btn_CheckedChanged);
                     if (lastBtn == null)
                     {
                         btn.Top = 40;

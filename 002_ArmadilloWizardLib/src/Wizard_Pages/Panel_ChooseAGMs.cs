@@ -92,6 +92,14 @@ namespace ArmadilloWizardLib.Wizard_Pages
             PanelMode = DETECTION_MODE.SEARCHING;
         }
 
+        /// <summary>
+        /// The list is owner-drawn, so nothing shows until the renderer draws its items.
+        /// </summary>
+        private void _Initialize()
+        {
+            ListBox_DetectedAGMs.DrawItem += new DrawItemEventHandler(listboxRenderer.ListBox_Custom_DrawItem);
+        }
+
         private void _InitializeCommandManager()
         {
             cmdMgr = new WelreRex.Commands.CommandManager();
@@ -330,7 +338,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
 				agm.AGMInfoChanged += new AGMEventHandler(agm_AGMInfoChanged);
             }
 
-            if (CheckBox_FilterAGMs.Checked && !(agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text)))
+            if (CheckBox_FilterAGMs.Checked && !(agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text.ToUpper())))
             {
                 return;
             }
@@ -379,7 +387,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
                     }
                     else if (CheckBox_FilterAGMs.Checked && !ListBox_DetectedAGMs.Items.Contains(a))
                     {
-                        if (!(agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text)))
+                        if (!(agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text.ToUpper())))
                         {
                             return;
                         }
@@ -445,7 +453,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             foreach (AGMInfo agm in _agms)
             {
                 if (!CheckBox_FilterAGMs.Checked
-                    || agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text))
+                    || agm.AGMName.ToUpper().StartsWith(textBox_PreFilter.Text.ToUpper()))
                 {
                     ListBox_DetectedAGMs.Items.Add(agm);
                 }

@@ -141,7 +141,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             this.comboBox_JobNumber.Name = "comboBox_JobNumber";
             this.comboBox_JobNumber.Size = new Size(334, 21);
             this.comboBox_JobNumber.TabIndex = 1;
-            this.comboBox_JobNumber.SelectedIndexChanged += new EventHandler(this.comboBox_JobNumber_SelectedIndexChanged);
+            this.comboBox_JobNumber.SelectedIndexChanged += new System.EventHandler(this.comboBox_JobNumber_SelectedIndexChanged);
             //
             // label_CustomerName
             //

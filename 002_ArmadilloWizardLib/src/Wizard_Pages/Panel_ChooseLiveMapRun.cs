@@ -167,7 +167,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             this.comboBox_Run.Name = "comboBox_Run";
             this.comboBox_Run.Size = new Size(326, 21);
             this.comboBox_Run.TabIndex = 0;
-            this.comboBox_Run.SelectedIndexChanged += new EventHandler(this.comboBox_Run_SelectedIndexChanged);
+            this.comboBox_Run.SelectedIndexChanged += new System.EventHandler(this.comboBox_Run_SelectedIndexChanged);
             //
             // label1
             //

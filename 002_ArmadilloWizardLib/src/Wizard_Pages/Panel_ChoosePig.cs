@@ -168,7 +168,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             this.comboBox_Pig.Name = "comboBox_Pig";
             this.comboBox_Pig.Size = new Size(326, 21);
             this.comboBox_Pig.TabIndex = 8;
-            this.comboBox_Pig.SelectedIndexChanged += new EventHandler(this.comboBox_Pig_SelectedIndexChanged);
+            this.comboBox_Pig.SelectedIndexChanged += new System.EventHandler(this.comboBox_Pig_SelectedIndexChanged);
             //
             // label1
             //

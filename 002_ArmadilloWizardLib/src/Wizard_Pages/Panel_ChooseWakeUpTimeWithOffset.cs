@@ -37,7 +37,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         private DateTime _wakeUpDate = DateTime.MinValue;
         public DateTime CurrentAGMTime { get { return _currentAGMTime_GMT; } set { _SetCurrentTime(value); } }
         public bool ClearWakeUpAlarm { get { return checkBox_ClearAlarm.Checked; } set { _SetClearWakeupAlarm(value); } }
-        public DateTime WakeUpDate { get { return _wakeUpDate; } }
+        public DateTime WakeUpDate { get { return dateTimePicker_WakeUpTime.Value; } }
         /// <summary>
         /// The guard stops the panel's TimeChanged handler from recomputing as well. One explicit
         /// recompute follows, and finally clears the guard even if a setter throws.
