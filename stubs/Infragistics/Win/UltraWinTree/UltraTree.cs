@@ -1,8 +1,10 @@
 // Stand-in for the commercial WinForms control suite's tree control, on a System.Windows.Forms.TreeView with
 // drawn node text, written from the callers in this repo.
 using System;
+using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Drawing.Design;
 using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTree
@@ -11,8 +13,11 @@ namespace Infragistics.Win.UltraWinTree
     /// A tree of UltraTreeNode. Node text is drawn with, in order of precedence: the selected or hot-tracking
     /// appearance of the tree's Override, the node's own Override.NodeAppearance, the tree's
     /// Override.NodeAppearance, then the tree's Appearance. AfterSelect reports the newly selected node.
+    /// Bound to a DataSource, the tree shows a node per row (the text of its first field, and the rows of its
+    /// child lists below it) and makes an auto-generated column set per list.
     /// </summary>
-    public class UltraTree : Control, ISupportInitialize
+    [Designer("Infragistics.Win.UltraWinTree.Design.UltraTreeDesigner, Infragistics.Win.UltraWinTree.Design")]
+    public class UltraTree : Control, ISupportInitialize, ITreeDesignInfo
     {
         #region Private Data
 
@@ -20,12 +25,27 @@ namespace Infragistics.Win.UltraWinTree
         private readonly TreeNodesCollection _nodes;
         private readonly Override _override;
         private Infragistics.Win.Appearance _appearance;
+        private readonly ColumnSettings _columnSettings = new ColumnSettings();
+        private object _dataSource;
+        private string _dataMember = "";
+        private ViewStyle _viewStyle = ViewStyle.Standard;
+        private NodeConnectorStyle _nodeConnectorStyle = NodeConnectorStyle.Dotted;
+        private bool _initializing;
+        private bool _bound;
 
         #endregion
 
         #region Events
 
         public event AfterNodeSelectEventHandler AfterSelect;
+
+        private EventHandler _beforeDataSourceChanged;
+
+        event EventHandler ITreeDesignInfo.BeforeDataSourceChanged
+        {
+            add { _beforeDataSourceChanged += value; }
+            remove { _beforeDataSourceChanged -= value; }
+        }
 
         #endregion
 
@@ -72,18 +92,149 @@ namespace Infragistics.Win.UltraWinTree
             get { return _override; }
         }
 
+        /// <summary>
+        /// The list, or the source of lists (with DataMember), the nodes come from.
+        /// </summary>
+        [AttributeProvider(typeof(IListSource))]
+        [DefaultValue(null)]
+        [Category("Data")]
+        [Description("The data source whose rows the tree shows as nodes.")]
+        [RefreshProperties(RefreshProperties.Repaint)]
+        public object DataSource
+        {
+            get { return _dataSource; }
+            set
+            {
+                if (value == _dataSource)
+                {
+                    return;
+                }
+                if (_beforeDataSourceChanged != null)
+                {
+                    _beforeDataSourceChanged(this, EventArgs.Empty);
+                }
+                _dataSource = value;
+                Bind();
+            }
+        }
+
+        [Editor("System.Windows.Forms.Design.DataMemberListEditor, System.Design", typeof(UITypeEditor))]
+        [DefaultValue("")]
+        [Category("Data")]
+        [Description("The list of the data source the tree shows.")]
+        public string DataMember
+        {
+            get { return _dataMember; }
+            set
+            {
+                _dataMember = value ?? "";
+                Bind();
+            }
+        }
+
+        [Category("Data")]
+        [Description("The column sets of the bound lists.")]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
+        public ColumnSettings ColumnSettings
+        {
+            get { return _columnSettings; }
+        }
+
+        [DefaultValue(ViewStyle.Standard)]
+        [Category("Appearance")]
+        [Description("How the tree shows its nodes.")]
+        public ViewStyle ViewStyle
+        {
+            get { return _viewStyle; }
+            set { _viewStyle = value; }
+        }
+
+        [DefaultValue(NodeConnectorStyle.Dotted)]
+        [Category("Appearance")]
+        [Description("The lines that join nodes to their parents.")]
+        public NodeConnectorStyle NodeConnectorStyle
+        {
+            get { return _nodeConnectorStyle; }
+            set
+            {
+                _nodeConnectorStyle = value;
+                _treeView.ShowLines = (value != NodeConnectorStyle.None);
+            }
+        }
+
         #endregion
 
         #region ISupportInitialize
 
         public void BeginInit()
         {
+            _initializing = true;
             _treeView.BeginUpdate();
         }
 
         public void EndInit()
         {
+            _initializing = false;
+            Bind();
             _treeView.EndUpdate();
+        }
+
+        #endregion
+
+        #region Data Binding
+
+        /// <summary>
+        /// Rebuilds the nodes from the data source. Nodes added by code stay while no data source is or was set.
+        /// </summary>
+        private void Bind()
+        {
+            if (_initializing || (_dataSource == null && !_bound))
+            {
+                return;
+            }
+            _treeView.BeginUpdate();
+            try
+            {
+                _nodes.Clear();
+                _bound = (_dataSource != null);
+                if (_bound)
+                {
+                    object list = ListBindingHelper.GetList(_dataSource, _dataMember);
+                    string key = _dataMember.Length > 0 ? _dataMember : ListBindingHelper.GetListName(list, null);
+                    AddRows(_nodes, list as IEnumerable, ListBindingHelper.GetListItemProperties(list), key);
+                }
+            }
+            finally
+            {
+                _treeView.EndUpdate();
+            }
+        }
+
+        /// <summary>
+        /// Adds a node per row, with the rows of the row's child lists below it.
+        /// </summary>
+        private void AddRows(TreeNodesCollection nodes, IEnumerable rows, PropertyDescriptorCollection fields, string key)
+        {
+            UltraTreeColumnSet columnSet = _columnSettings.ColumnSetForList(key, fields);
+            if (rows == null)
+            {
+                return;
+            }
+            foreach (object row in rows)
+            {
+                UltraTreeNode node = new UltraTreeNode(null, "");
+                nodes.Add(node);
+                foreach (PropertyDescriptor field in fields)
+                {
+                    if (!UltraTreeColumn.IsChildList(field.PropertyType))
+                    {
+                        if (node.Text.Length == 0) node.Text = Convert.ToString(field.GetValue(row));
+                        continue;
+                    }
+                    object childList = ListBindingHelper.GetList(field.GetValue(row));
+                    AddRows(node.Nodes, childList as IEnumerable, ListBindingHelper.GetListItemProperties(childList), field.Name);
+                }
+            }
         }
 
         #endregion

@@ -157,6 +157,14 @@ namespace Infragistics.Win.UltraWinTree
             return _list.Contains(node);
         }
 
+        internal void Clear()
+        {
+            while (_list.Count > 0)
+            {
+                Remove(_list[_list.Count - 1]);
+            }
+        }
+
         public void Remove(UltraTreeNode node)
         {
             if (_list.Remove(node))
