@@ -157,7 +157,10 @@ namespace Infragistics.Win.UltraWinTree
             return _list.Contains(node);
         }
 
-        internal void Clear()
+        /// <summary>
+        /// Removes every node.
+        /// </summary>
+        public void Clear()
         {
             while (_list.Count > 0)
             {
