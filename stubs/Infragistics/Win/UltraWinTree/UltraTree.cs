@@ -301,9 +301,17 @@ namespace Infragistics.Win.UltraWinTree
                 }
             }
             Font font = e.Node.NodeFont ?? _treeView.Font;
-            using (Font drawFont = underline == DefaultableBoolean.True ? new Font(font, font.Style | FontStyle.Underline) : null)
+            TextFormatFlags flags = TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding;
+            TextRenderer.DrawText(e.Graphics, e.Node.Text, font, bounds, fore, flags);
+            if (underline == DefaultableBoolean.True)
             {
-                TextRenderer.DrawText(e.Graphics, e.Node.Text, drawFont ?? font, bounds, fore, TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
+                // Drawn as a line: not every text renderer underlines an underlined font.
+                Size size = TextRenderer.MeasureText(e.Graphics, e.Node.Text, font, bounds.Size, flags);
+                int y = bounds.Y + (bounds.Height + size.Height) / 2 - 1;
+                using (Pen pen = new Pen(fore))
+                {
+                    e.Graphics.DrawLine(pen, bounds.X, y, bounds.X + size.Width - 1, y);
+                }
             }
             if (!border.IsEmpty)
             {
