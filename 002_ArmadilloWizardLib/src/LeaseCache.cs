@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using ArmadilloWizardLib;
 using ArmadilloWizardLib.com.belnetix.services;
 
@@ -29,7 +30,8 @@ namespace ArmadilloWizardLib
       public bool AllowLiveViewer;
 
       public string GetCSVString() {
-        string s = AGMID.ToString() + "," + AGM + "," + LeaseExpiry.ToString() + "," + (this.AllowLiveViewer ? "TRUE" : "FALSE");
+        // The date is written in the invariant round-trip form, so a change of culture still reads it back.
+        string s = AGMID.ToString() + "," + AGM + "," + LeaseExpiry.ToString("o", CultureInfo.InvariantCulture) + "," + (this.AllowLiveViewer ? "TRUE" : "FALSE");
         return s;
       }
 
@@ -39,7 +41,7 @@ namespace ArmadilloWizardLib
 
         AGMID = Convert.ToInt32(tokens[0]);
         AGM = tokens[1];
-        LeaseExpiry = DateTime.Parse(tokens[2]);
+        LeaseExpiry = DateTime.Parse(tokens[2], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         AllowLiveViewer = tokens[3].ToUpper() == "TRUE";
       }
     }

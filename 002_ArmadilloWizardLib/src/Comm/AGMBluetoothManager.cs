@@ -259,6 +259,9 @@ namespace ArmadilloWizardLib.Comm
             CreateAGMInCache(device);
             AGMInfo info = agmDeviceInfo[device];
 
+            // Cached before the event, as the other managers do, so the unit's replies reach the
+            // dist_ handlers.
+            AddAGMToCache(info);
             OnAGMDetected(this, info);
         }
 
@@ -286,11 +289,11 @@ namespace ArmadilloWizardLib.Comm
             try
             {
                 RemoteDevice device = (RemoteDevice)((DiscoveryEventArgs)eventArgs).Discovery;
-                DeviceError(sender, device, eventArgs);
+                if (DeviceError != null) DeviceError(sender, device, eventArgs);
             }
             catch
             {
-                DeviceError(sender, null, eventArgs);
+                if (DeviceError != null) DeviceError(sender, null, eventArgs);
             }
         }
 
@@ -640,6 +643,9 @@ namespace ArmadilloWizardLib.Comm
                 if (service.Stream != null)
                 {
                     OnNMEACommandSent(agm, encoding.GetString(cmd));
+                    // Reset before sending so a reply left over from an earlier command cannot
+                    // satisfy this wait.
+                    agm.evtResponseReceived.Reset();
                     service.Stream.Write(cmd, 0, cmd.Length);
                     res = true;
                     // The result becomes the wait outcome: false means no response arrived within

@@ -2,9 +2,7 @@ using System;
 using System.IO;
 using WelreRex.Logging;
 using Franson.BlueTools;
-using NMEAToolkit.Event;
 using NMEAToolkit.Response;
-using NMEAToolkit.Request;
 using System.Text;
 using System.Threading;
 using System.Collections.Generic;
@@ -13,27 +11,6 @@ using ArmadilloWizardLib.Data;
 
 namespace ArmadilloWizardLib.Comm
 {
-	#region Delegates and EventArgs
-    /// <summary>
-    /// This is called when the low-level communications library gets a new packet (shouldn't have to use this)
-    /// </summary>
-    /// <param name="sender"></param>
-    /// <param name="buffer"></param>
-    /// <param name="length"></param>
-    public delegate void PacketReceivedHandler(object sender, byte[] buffer, int length);
-    /// <summary>
-    /// This is called when we get file data back from the AGM in response to a getfile request
-    /// </summary>
-    /// <param name="sender"></param>
-    /// <param name="buffer"></param>
-    /// <param name="length"></param>
-    public delegate void FilePacketReceivedHandler(object sender, byte[] buffer, int length);
-    /// <summary>
-    /// Used when the AGMInfo gets an update (device transition to active, power re-gained, etc.)
-    /// </summary>
-    /// <param name="sender"></param>
-    public delegate void AGMEventHandler(object sender);
-	#endregion
 
     /// <summary>
 	/// General interface for a data line driver between the Wizard app and the AGM device.
@@ -131,7 +108,7 @@ namespace ArmadilloWizardLib.Comm
 
 		// for tracking the file download
 		public BinaryWriter rcvWriter = null;
-		DATA_MODE _dataMode = DATA_MODE.TERMINAL;
+		DATA_MODE _dataMode = DATA_MODE.NMEA_COMMANDS;
 		/// <summary>
 		/// COMMAND_MODE is for using special commands, other than the AGM-formatted commands. TERMINAL_MODE is for piping all incoming
 		///		data straight to the windows control.

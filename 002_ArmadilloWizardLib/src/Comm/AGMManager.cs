@@ -9,16 +9,6 @@ using WelreRex.Logging;
 
 namespace ArmadilloWizardLib.Comm
 {
-    #region delegates
-    public delegate void PacketReceivedHandler(object sender, double percentDone);
-    public delegate void AGMEventHandler(object sender);
-    public delegate void AGMInfoHandler(object sender, AGMInfo info);
-    public delegate void NMEASentenceReceivedHandler(AGMInfo agm, string sentence);
-    public delegate void NMEACommandSentHandler(AGMInfo agm, string sentence);
-    public delegate void FilePacketReceivedHandler(AGMInfo agm, byte[] buffer, int length);
-    public delegate void FileTransferStatusReceivedHandler(AGMInfo agm, string status);
-    public delegate void TriggerHandler(AGMInfo agm, ResponseSENSORSTATEventArgs e, TRIGGER_TYPE type);
-    #endregion
     /// <summary>
     /// Base manager for AGM units. It keeps the known units in AGMList, subscribes to each unit's
     /// parsed-sentence events, copies the values into that unit's AGMInfo, signals the unit's wait
@@ -348,14 +338,14 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponsePARAMEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_PARAM received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": PARAM: " + e.Message.Sentence);
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_PARAM received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             // Parameter types with no case here change nothing on the unit. The PARAM event and
             // evtResponseReceived still fire for them.
             switch (e.Message.ParamType)
             {
-                case PARAMETERS.NAME:
+                case PARAMETERS.AGMNAME:
                     agm.AGMName = e.Message.ParamValue;
                     break;
                 case PARAMETERS.JOBNAME:
@@ -364,37 +354,37 @@ $lorvenor,PARAM,41,<FactoryID>*/
                 case PARAMETERS.FACTORYID:
                     agm.FactoryID = e.Message.ParamValue;
                     break;
-                case PARAMETERS.COMMENT:
+                case PARAMETERS.SITECOMMENTS:
                     agm.SiteComments = e.Message.ParamValue;
                     break;
                 case PARAMETERS.SITENAME:
                     agm.SiteName = e.Message.ParamValue;
                     break;
-                case PARAMETERS.TRIGGERONMFL:
+                case PARAMETERS.AMRAUTODETECT:
                     // Only the exact text "0" turns the trigger off. Any other value, including an
                     // empty string, turns it on.
                     if (e.Message.ParamValue == "0") { agm.TriggersOnMFL = false; }
                     else { agm.TriggersOnMFL = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTHORZ:
+                case PARAMETERS.ANTAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaH = false; }
                     else { agm.TriggersOnAntennaH = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTVERT:
+                case PARAMETERS.ANTVAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaV = false; }
                     else { agm.TriggersOnAntennaV = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTEXT:
+                case PARAMETERS.ANTEAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaE = false; }
                     else { agm.TriggersOnAntennaE = true; }
                     break;
-                case PARAMETERS.BOOTLOADERVERSION:
+                case PARAMETERS.BOOTVERSION:
                     agm.BootLoaderVersion = e.Message.ParamValue.Trim();
                     break;
-                case PARAMETERS.FIRMWAREVERSION:
+                case PARAMETERS.FIRMWARE:
                     agm.FirmwareVersion = e.Message.ParamValue.Trim();
                     break;
-                case PARAMETERS.HARDWAREVERSION:
+                case PARAMETERS.HARDWARE:
                     agm.Hardware = e.Message.ParamValue.Trim();
                     break;
                 case PARAMETERS.GEOEXTGAIN:
@@ -405,16 +395,16 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert GEOEXTGAIN PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.GEOINTGAIN:
-                // GEOMAGGAIN shares the GeoIntGain field, so whichever of the two arrives last
+                // GEOGAIN shares the GeoIntGain field, so whichever of the two arrives last
                 // wins.
-                case PARAMETERS.GEOMAGGAIN:
+                case PARAMETERS.GEOGAIN:
                     try { agm.GeoIntGain = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert GEOINTGAIN PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.ANTHORZGAIN:
-                // GEOVELGAIN is stored in AntHGain alongside ANTHORZGAIN, so the last of the two
+                // ANTGAIN is stored in AntHGain alongside ANTHORZGAIN, so the last of the two
                 // to arrive sets the value.
-                case PARAMETERS.GEOVELGAIN:
+                case PARAMETERS.ANTGAIN:
                     try { agm.AntHGain = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert ANTHORZGAIN PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
@@ -450,7 +440,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     try { agm.AntEPtsInARow = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert ANTEXTINAROW PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TIMEOFFSETFROMUTC:
+                case PARAMETERS.TIMEZONE:
                     try
                     {
                         // The unit sends the offset as hours and minutes packed as HHMM, e.g.
@@ -476,23 +466,23 @@ $lorvenor,PARAM,41,<FactoryID>*/
                 case PARAMETERS.HFPPASSKEY:
                     agm.HFPPassKey = e.Message.ParamValue;
                     break;
-                case PARAMETERS.INTERVALINSECONDSFORAUTOMONBANNER:
+                case PARAMETERS.AUTOMONDLY:
                     try { agm.AutoMonitorDelay = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert AutoMonDly PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.CUTOFFFREQUENCY:
+                case PARAMETERS.CUTOFFFREQ:
                     try { agm.CutOffFrequency = Convert.ToSingle(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert Cut Off Freq PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.MONITORIMMEDIATELYONSTARTUP:
+                case PARAMETERS.INITIALREADY:
                     agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "0");                    
                     break;
-                case PARAMETERS.REQUIREVALIDGPSTOMONITOR:
+                case PARAMETERS.REQUIRESYNC:
                     // Here the rule is reversed: only the exact text "1" gives true, and any other
                     // value gives false.
                     agm.RequireValidGPSToMonitor = (e.Message.ParamValue == "1");
                     break;
-                case PARAMETERS.MONITORMAINTASK:
+                case PARAMETERS.WATCHMAINTASK:
                     agm.MonitorMainTask = (e.Message.ParamValue == "1");
                     break;
                 case PARAMETERS.RTCSTALE:
@@ -503,7 +493,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     try { agm.RTCTooStale = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert RTCTOOSTALE PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TIMERTYGPS:
+                case PARAMETERS.TIMETRYGPS:
                     try { agm.GPSKeepTryingTime = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert TIMETRYGPS PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
@@ -515,7 +505,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     try { agm.TurnBluetoothOffDelay = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert BTOFFTIME PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TURNBLUETOOTHOFFWHENMONITORING:
+                case PARAMETERS.TURNBTOFF:
                     agm.TurnBluetoothOffWhenMonitoring = (e.Message.ParamValue == "1");
                     break;
             }            
@@ -533,49 +523,49 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseDEFAULTEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_DEFAULT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": DEFAULT PARAM: " + e.Message.Sentence);
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_DEFAULT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             // Same mapping as dist_PARAM, but the sentence is DEFAULT rather than PARAM, and some
             // types handled there (FACTORYID and the points-in-a-row values among them) are not
             // handled here.
             switch (e.Message.ParamType)
             {
-                case PARAMETERS.NAME:
+                case PARAMETERS.AGMNAME:
                     agm.AGMName = e.Message.ParamValue;
                     break;
                 case PARAMETERS.JOBNAME:
                     agm.JobName = e.Message.ParamValue;
                     break;
-                case PARAMETERS.COMMENT:
+                case PARAMETERS.SITECOMMENTS:
                     agm.SiteComments = e.Message.ParamValue;
                     break;
                 case PARAMETERS.SITENAME:
                     agm.SiteName = e.Message.ParamValue;
                     break;
-                case PARAMETERS.TRIGGERONMFL:
+                case PARAMETERS.AMRAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnMFL = false; }
                     else { agm.TriggersOnMFL = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTHORZ:
+                case PARAMETERS.ANTAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaH = false; }
                     else { agm.TriggersOnAntennaH = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTVERT:
+                case PARAMETERS.ANTVAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaV = false; }
                     else { agm.TriggersOnAntennaV = true; }
                     break;
-                case PARAMETERS.TRIGGERONANTEXT:
+                case PARAMETERS.ANTEAUTODETECT:
                     if (e.Message.ParamValue == "0") { agm.TriggersOnAntennaE = false; }
                     else { agm.TriggersOnAntennaE = true; }
                     break;
-                case PARAMETERS.BOOTLOADERVERSION:
+                case PARAMETERS.BOOTVERSION:
                     agm.BootLoaderVersion = e.Message.ParamValue.Trim();
                     break;
-                case PARAMETERS.FIRMWAREVERSION:
+                case PARAMETERS.FIRMWARE:
                     agm.FirmwareVersion = e.Message.ParamValue.Trim();
                     break;
-                case PARAMETERS.HARDWAREVERSION:
+                case PARAMETERS.HARDWARE:
                     agm.Hardware = e.Message.ParamValue.Trim();
                     break;
                 case PARAMETERS.GEOEXTGAIN:
@@ -583,12 +573,12 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert GEOEXTGAIN PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.GEOINTGAIN:
-                case PARAMETERS.GEOMAGGAIN:
+                case PARAMETERS.GEOGAIN:
                     try { agm.GeoIntGain = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert GEOINTGAIN PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.ANTHORZGAIN:
-                case PARAMETERS.GEOVELGAIN:
+                case PARAMETERS.ANTGAIN:
                     try { agm.AntHGain = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert ANTHORZGAIN PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
@@ -612,7 +602,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     try { agm.AntEThreshold = Convert.ToSingle(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert ANTEXTTHRESH PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TIMEOFFSETFROMUTC:
+                case PARAMETERS.TIMEZONE:
                     try
                     {
                         // Same HHMM decoding as dist_PARAM: "-530" becomes -5.5 hours and "130"
@@ -634,25 +624,25 @@ $lorvenor,PARAM,41,<FactoryID>*/
                 case PARAMETERS.HFPPASSKEY:
                     agm.HFPPassKey = e.Message.ParamValue;
                     break;
-                case PARAMETERS.INTERVALINSECONDSFORAUTOMONBANNER:
+                case PARAMETERS.AUTOMONDLY:
                     try { agm.AutoMonitorDelay = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert AutoMonDly PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.CUTOFFFREQUENCY:
+                case PARAMETERS.CUTOFFFREQ:
                     try { agm.CutOffFrequency = Convert.ToSingle(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert Cut Off Freq PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.MONITORIMMEDIATELYONSTARTUP:
+                case PARAMETERS.INITIALREADY:
                     agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "0");
                     break;
-                case PARAMETERS.REQUIREVALIDGPSTOMONITOR:
+                case PARAMETERS.REQUIRESYNC:
                     agm.RequireValidGPSToMonitor = (e.Message.ParamValue == "1");
                     break;
                 case PARAMETERS.RTCSTALE:
                     try { agm.RTCStaleTime = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert RTCSTALE PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TIMERTYGPS:
+                case PARAMETERS.TIMETRYGPS:
                     try { agm.GPSKeepTryingTime = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert TIMETRYGPS PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
@@ -664,7 +654,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     try { agm.TurnBluetoothOffDelay = Convert.ToInt32(e.Message.ParamValue); }
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert BTOFFTIME PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
-                case PARAMETERS.TURNBLUETOOTHOFFWHENMONITORING:
+                case PARAMETERS.TURNBTOFF:
                     agm.TurnBluetoothOffWhenMonitoring = (e.Message.ParamValue == "1");
                     break;
             }
@@ -691,9 +681,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSTATEBATTERYEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEBATTERY received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": STATEBATTERY: " + e.Message.Sentence);
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEBATTERY received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             agm.BatteryVoltage = e.Message.Volts;
             // Here the handle is set before the event is raised. A waiting sender may resume while
             // subscribers are still running.
@@ -706,9 +696,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSTATEGPSEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("StateGPS received - no specified AGM device - "+e.Message.State.ToString(), ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": STATEGPS: " + e.Message.Sentence);
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("StateGPS received - no specified AGM device - "+e.Message.State.ToString(), ApplicationLogger.Severity.WARNING); return; }
             agm.GPSState = e.Message.State.ToString();
             if (NMEA_STATEGPSReceived != null)
             { NMEA_STATEGPSReceived(sender, agm, e); }
@@ -718,9 +708,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSTATEGPSFIXEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("StateGPSFix received - no specified AGM device - " + e.Message?.ToString(), ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": STATEGPSFIX: " + e.Message.Sentence);
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("StateGPSFix received - no specified AGM device - " + e.Message?.ToString(), ApplicationLogger.Severity.WARNING); return; }
 
             ArmadilloPassFile.GPSInfo info = new ArmadilloPassFile.GPSInfo();
             info.ValidFix = e.Message.FixValid;
@@ -745,9 +735,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSTATERTCTIMEEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("StateRTCTime received - no specified AGM device - " + e.Message?.ToString(), ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": STATERTCTIME: " + e.Message.Sentence);
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("StateRTCTime received - no specified AGM device - " + e.Message?.ToString(), ApplicationLogger.Severity.WARNING); return; }
             // All the clock status fields are copied before the event, so subscribers see one
             // consistent snapshot.
             agm.NoGPSSession = e.Message.NoGPSSession;
@@ -776,6 +766,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSTATEMONITOREventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEMONITOR received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log( agm.AGMName + ": STATEMONITOR: " +
                 (e.Message.IsMonitoring ? "Monitoring" : "Not Monitoring") +
                 ", " + e.Message.NumPasses.ToString() + " passes recorded.");
@@ -783,7 +774,6 @@ $lorvenor,PARAM,41,<FactoryID>*/
             // is set, so both see the new count.
             agm.NumberOfPasses = e.Message.NumPasses;
             OnNMEASentenceReceived( agm, e.Message.Sentence );
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEMONITOR received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             agm.evtMonitorStatDone.Set();
         }
         public virtual void dist_STREAMSTAT(
@@ -800,9 +790,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseSENSORSTATEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_SENSORSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": SENSORSTAT: Triggering: [" + e.Message.IsTripped.ToString() + "], Sensor: [" + e.Message.SensorName + "]");
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_SENSORSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             // Triggering is written before the event is raised, so subscribers can read the
             // current state from the unit.
             agm.Triggering = e.Message.IsTripped;
@@ -825,14 +815,14 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseXFERERROREventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
-            string error = "Transfer Error: " + e.Message.Sentence;
-            ApplicationLogger.Instance.Log(agm.AGMName + ": "+error, ApplicationLogger.Severity.ERROR);
-            OnNMEASentenceReceived( agm, e.Message.Sentence );
             if (agm == null) 
             { 
                 ApplicationLogger.Instance.Log("dist_XFERERROR received - no specified AGM device", ApplicationLogger.Severity.WARNING); 
                 return; 
             }
+            string error = "Transfer Error: " + e.Message.Sentence;
+            ApplicationLogger.Instance.Log(agm.AGMName + ": "+error, ApplicationLogger.Severity.ERROR);
+            OnNMEASentenceReceived( agm, e.Message.Sentence );
             try
             {
                 // Every branch records the error and moves the unit to FILE_TRANSFER_ERROR. The
@@ -871,13 +861,13 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseXFERREADYEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
-            ApplicationLogger.Instance.Log(agm.AGMName + ": XFERREADY");
-            OnNMEASentenceReceived(agm, e.Message.Sentence);
             if (agm == null) 
             { 
                 ApplicationLogger.Instance.Log("Transfer Ready: no specified AGM device, file: " + e.Message.Filename, ApplicationLogger.Severity.WARNING); 
                 return; 
             }
+            ApplicationLogger.Instance.Log(agm.AGMName + ": XFERREADY");
+            OnNMEASentenceReceived(agm, e.Message.Sentence);
             // This waits for at most 1 on the ready handle before checking the mode. The reply is
             // accepted only while a transfer request is pending.
             agm.evtFileTransferReady.WaitOne(1);                                
@@ -900,13 +890,13 @@ $lorvenor,PARAM,41,<FactoryID>*/
             ResponseXFERDONEEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
-            ApplicationLogger.Instance.Log(agm.AGMName + ": XFERDONE");
-            OnNMEASentenceReceived(agm,e.Message.Sentence);
             if (agm == null) 
             {  
                 ApplicationLogger.Instance.Log("XFERDONE received - no specified AGM device", ApplicationLogger.Severity.WARNING); 
                 return; 
             }
+            ApplicationLogger.Instance.Log(agm.AGMName + ": XFERDONE");
+            OnNMEASentenceReceived(agm,e.Message.Sentence);
             if (LogCommunicationSignals)
             {
                 ApplicationLogger.Instance.Log(agm.AGMName + ": Transfer Done: " + agm.fileName + ": " + e.Message.ErrorMessage);
@@ -982,9 +972,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponseAGMSTATEEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_AGMSTATE received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName+": GETAGMSTATE: " + e.Message.State.ToString());
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_AGMSTATE received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             // The state is stored before the handle and the event, so both see the new value.
             agm.AGMState = e.Message.State;
             agm.evtAGMStateReceived.Set();
@@ -995,9 +985,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponsePINGEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_PING received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": PING Received");
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_PING received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             if (NMEA_AGMPingReceived != null)
             {                
                 NMEA_AGMPingReceived(sender, agm, e); 
@@ -1007,9 +997,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponseCURRENTTIMEEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_CURRENTTIME received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName+": CURRENTTIME Received: "+e.Message.CurrentGPSTime.ToString()+" (GPS), "+e.Message.CurrentGPSTime.ToString()+" (UTC), Age: "+e.Message.AgeOfLastFix.ToString());
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_CURRENTTIME received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             // An age of -1 is stored as a zero span. A zero TimeSinceLastGPSFix can mean either no
             // fix age or a fix just taken.
             if(e.Message.AgeOfLastFix == -1)
@@ -1031,9 +1021,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponseFLASHSTATEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_FLASHSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": FLASHSTAT Received: Success: " + e.Message.Success.ToString() + " - " + e.Message.Message);
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_FLASHSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             if (NMEA_FLASHSTATReceived != null)
             {
                 NMEA_FLASHSTATReceived(sender, agm, e);
@@ -1043,9 +1033,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponseFSDIRERROREventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_FSDIRERROR received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": FSDIRERROR Received: " + e.Message.Message);
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_FSDIRERROR received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             if (NMEA_FSDIRERRORReceived != null)
             {
                 NMEA_FSDIRERRORReceived(sender, e);
@@ -1055,9 +1045,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender,ResponseSTATEHFPEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEHFP received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": STATEHFP Received: " + e.Message.State.ToString() + ", ERROR: "+e.Message.Error);
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("dist_STATEHFP received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             if (NMEA_STATEHFPReceived != null)
             {
                 NMEA_STATEHFPReceived(sender, agm, e);
@@ -1067,9 +1057,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
             object sender, ResponseWAKEALARMSTATEventArgs e)
         {
             AGMInfo agm = ((AGMStringDistributor)sender).agm;
+            if (agm == null) { ApplicationLogger.Instance.Log("WAKEALARMSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             ApplicationLogger.Instance.Log(agm.AGMName + ": WAKEALARMSTAT Received: " + e.Message.AlarmDate.ToString() + " - "+e.Message.AlarmHour.ToString()+":"+e.Message.AlarmMinute.ToString()+":"+e.Message.AlarmSecond.ToString()+". Alarm Set: "+e.Message.AlarmSet.ToString());
             OnNMEASentenceReceived(agm, e.Message.Sentence);
-            if (agm == null) { ApplicationLogger.Instance.Log("WAKEALARMSTAT received - no specified AGM device", ApplicationLogger.Severity.WARNING); return; }
             agm.WakeUpAlarmSet = e.Message.AlarmSet;
             // WakeUpTime stays DateTime.MinValue when no alarm is set, or when the first date
             // cannot be built.
@@ -1107,7 +1097,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                         }
                         // If this second date fails, the catch leaves dtWakeAlarm at the earlier,
                         // past value, and that value is what gets stored.
-                        dtWakeAlarm = new DateTime(year, month, e.Message.AlarmDate, e.Message.AlarmHour, e.Message.AlarmMinute, e.Message.AlarmSecond);
+                        dtWakeAlarm = new DateTime(year, month, day, e.Message.AlarmHour, e.Message.AlarmMinute, e.Message.AlarmSecond);
                     }
                 }
                 catch (Exception) { ApplicationLogger.Instance.Log("Failed to calculate wake up alarm date from: "+e.Message.Sentence, ApplicationLogger.Severity.ERROR); }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using System.Configuration;
 
 using ArmadilloWizardLib.com.belnetix.services;
 using ArmadilloWizardLib.Dialogs;
@@ -21,6 +22,10 @@ namespace ArmadilloWizardLib.Comm
 	public class AGMNetworkManager : AGMManager
 	{
 		protected const int		TIMEOUT_RX_DATA			= 20000;
+		/// <summary>
+		/// appSettings key of the address UserChooseAGM offers first.
+		/// </summary>
+		public const string		SETTING_DEFAULT_IP		= "AGMNetworkDefaultIP";
 
  
 
@@ -115,8 +120,10 @@ namespace ArmadilloWizardLib.Comm
 				{
 					// Streaming is turned off before disconnecting so the unit goes back to normal
 					// mode.
-					SetStream sscmd = new SetStream(SetStream.STREAM_TYPE.Ethernet, false);
-					SendCommand(ragm, sscmd.Sentence);
+					// The STREAMSTAT reply sets evtSetStreamDone, not evtResponseReceived, so this
+					// send does not wait for it.
+					SetStream sscmd = new SetStream(SetStream.STREAM_TYPE.STREAM_AGM_DATA, false);
+					SendCommand(ragm, sscmd.Sentence, false);
 
 					ragm.networkPort.Disconnect();
 
@@ -156,7 +163,9 @@ namespace ArmadilloWizardLib.Comm
 		{
 			using (Form_EnterIP dlgEnterIP = new Form_EnterIP())
 			{
-				dlgEnterIP.IP		= System.Net.IPAddress.Parse("203.0.113.10");
+				// The address offered comes from the AGMNetworkDefaultIP setting when it is set.
+				string defaultIP	= ConfigurationManager.AppSettings[SETTING_DEFAULT_IP];
+				dlgEnterIP.IP		= System.Net.IPAddress.Parse(String.IsNullOrEmpty(defaultIP) ? "203.0.113.10" : defaultIP);
 				dlgEnterIP.Port		= 8888;
 				DialogResult res	= dlgEnterIP.ShowDialog();
 				if (res != DialogResult.OK) return false;
@@ -253,14 +262,14 @@ namespace ArmadilloWizardLib.Comm
 			}
 			finally
 			{
+				// Cleared before completion is raised, so a later StartAGMDiscovery runs again.
+				_threadAutoDetect = null;
 				OnAGMDiscoveryCompleted(this);
 			}
 		}
 
 		public override bool StartAGMDiscovery()
 		{
-			// _threadAutoDetect is never reset to null here, so after one run this returns early
-			// on every later call.
 			if (_threadAutoDetect != null) return true; // already detecting
 
 			base.StartAGMDiscovery();
@@ -274,10 +283,12 @@ namespace ArmadilloWizardLib.Comm
 		}
 		public override bool StopAGMDiscovery()
 		{
-			if (_threadAutoDetect == null) return true; // not running
+			// A local copy, since the discovery thread clears the field when it ends.
+			Thread thread = _threadAutoDetect;
+			if (thread == null) return true; // not running
 
 			_keepDetecting = false;
-			while (_threadAutoDetect.IsAlive) Thread.Sleep(100);
+			while (thread.IsAlive) Thread.Sleep(100);
 			return base.StopAGMDiscovery();
 		}
 		protected bool _SendCommand(NetworkAGMInfo agm, byte[] cmd, bool waitForResponse)

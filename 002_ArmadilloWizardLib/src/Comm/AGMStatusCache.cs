@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
+using System.Globalization;
 using WelreRex;
 
 using System.Windows.Forms;
@@ -287,15 +288,15 @@ namespace ArmadilloWizardLib.Comm
 				StringBuilder		s	= new StringBuilder();
 				s.Append(AGM.AGMName);
 				s.Append(",");
-				// Date and numbers use the current culture; where that culture uses commas they
-				// add extra fields and break parsing.
-				s.Append(TimeStamp.ToString());
+				// Date and numbers are written in the invariant culture (round-trip forms), so no
+				// culture's commas add fields and any culture reads them back.
+				s.Append(TimeStamp.ToString("o", CultureInfo.InvariantCulture));
 				s.Append(",");
 				s.Append(Source);
 				s.Append(",");
-				s.Append(AGM.GPSInfo.Latitude.ToString());
+				s.Append(AGM.GPSInfo.Latitude.ToString("R", CultureInfo.InvariantCulture));
 				s.Append(",");
-				s.Append(AGM.GPSInfo.Longitude.ToString());
+				s.Append(AGM.GPSInfo.Longitude.ToString("R", CultureInfo.InvariantCulture));
 				s.Append(",");
 				s.Append(Notes);
 
@@ -327,12 +328,12 @@ namespace ArmadilloWizardLib.Comm
 					// load AGM values
 					AGM.AGMName			= parts[0];
 
-					this.TimeStamp		= DateTime.Parse(parts[1]);
+					this.TimeStamp		= DateTime.Parse(parts[1], CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
 					// GenerateSource puts one ", " into Source, so it takes two comma parts; a
 					// Source without that comma shifts all later fields.
 					this.Source			= parts[2] + "," + parts[3];
-					AGM.GPSInfo.Latitude  = Convert.ToDouble(parts[4]);
-					AGM.GPSInfo.Longitude = Convert.ToDouble(parts[5]);
+					AGM.GPSInfo.Latitude  = Convert.ToDouble(parts[4], CultureInfo.InvariantCulture);
+					AGM.GPSInfo.Longitude = Convert.ToDouble(parts[5], CultureInfo.InvariantCulture);
 
 					// load notes
 					for (int i = 6 ; i < parts.Length ; ++i)

@@ -99,6 +99,7 @@ namespace ArmadilloWizardLib.Comm
 
             ClosePort(info);
             agmPorts.Remove(info);
+            RemoveAGMFromCache(info);
             OnAGMLost(this, info);
         }
 
@@ -161,7 +162,8 @@ namespace ArmadilloWizardLib.Comm
 
                 agm.serialPort.Disposed += new EventHandler(port_Disposed);
 
-
+                // ClosePort marked the unit dead; a reopened unit takes data again.
+                agm.StillAlive = true;
                 agm.serialPort.Open();
                 success = true;
             }
@@ -277,6 +279,9 @@ namespace ArmadilloWizardLib.Comm
             agm.serialPort.WriteTimeout = 300;
             try
             {
+                // Reset before sending so a reply left over from an earlier command cannot
+                // satisfy this wait.
+                agm.evtResponseReceived.Reset();
                 agm.serialPort.Write(cmd, 0, cmd.Length);
                 success = true;
             }
@@ -288,8 +293,6 @@ namespace ArmadilloWizardLib.Comm
 
             if (success && waitForResponse)
             {
-                // Waits on the device's reply event, so a reply left signalled from an earlier
-                // command can satisfy this wait.
                 success = agm.evtResponseReceived.WaitOne(TIMEOUT_RX_DATA);
             }
 
@@ -498,8 +501,7 @@ namespace ArmadilloWizardLib.Comm
                         }
                     }
                 }
-                OnAGMDiscoveryCompleted(this);
-				
+                // StopAGMDiscovery raises discovery completed.
                 StopAGMDiscovery();
                 threadAutoDetect = null;
             }
@@ -540,7 +542,7 @@ namespace ArmadilloWizardLib.Comm
         {
             try
             {
-                NMEAToolkit.Commands.GetParam cmdGetParam = new NMEAToolkit.Commands.GetParam(NMEAToolkit.PARAMETERS.GET_AGM_NAME);
+                NMEAToolkit.Commands.GetParam cmdGetParam = new NMEAToolkit.Commands.GetParam(NMEAToolkit.PARAMETERS.AGMNAME);
                 return SendCommand(agm, cmdGetParam.Sentence, true);
             }
             catch (Exception)

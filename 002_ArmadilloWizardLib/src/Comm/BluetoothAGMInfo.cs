@@ -96,7 +96,7 @@ namespace ArmadilloWizardLib.Comm
         #region Data Processing
 
         /// <summary>
-        /// Only FIRMWARE and NMEA_COMMANDS modes are parsed; data in any other mode is dropped.
+        /// Only FILE_TRANSFER_REQUEST and NMEA_COMMANDS modes are parsed; data in any other mode is dropped.
         /// </summary>
         protected void _ProcessData(byte[] buffer, int len)
         {
@@ -104,7 +104,7 @@ namespace ArmadilloWizardLib.Comm
             
             switch (dataMode)
             {
-                case DATA_MODE.FIRMWARE:
+                case DATA_MODE.FILE_TRANSFER_REQUEST:
                 case DATA_MODE.NMEA_COMMANDS:
                      _PacketToString(buffer, len);
                     _ParseNMEAData(buffer, len);

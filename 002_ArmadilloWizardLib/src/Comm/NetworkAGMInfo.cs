@@ -88,8 +88,8 @@ namespace ArmadilloWizardLib.Comm
 			if (DataReceived != null) DataReceived(this, bytes, length);
 			switch (dataMode)
 			{
-				case DATA_MODE.CONFIG	:
-				case DATA_MODE.NMEA		:
+				case DATA_MODE.FILE_TRANSFER_REQUEST:
+				case DATA_MODE.NMEA_COMMANDS:
 					_ParseNMEAData(bytes, length);
 					break;
 				// Any other data mode only gets the raw forward above.

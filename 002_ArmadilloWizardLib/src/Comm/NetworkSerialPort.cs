@@ -160,8 +160,12 @@ namespace ArmadilloWizardLib.Comm
             try
             {
                 // Close is skipped when not connected, but the end times are stamped either way.
+                // A closed TcpClient cannot connect again, so a fresh one takes its place.
                 if (_tcp.Connected)
+                {
                     _tcp.Close();
+                    _tcp = new TcpClient();
+                }
                 SendingEnds = DateTime.Now;
                 ReadingEnds = DateTime.Now;
             }
@@ -248,9 +252,14 @@ namespace ArmadilloWizardLib.Comm
                 if (!stream.CanRead)
                     return;
 
-                // Zero bytes means the remote side closed the stream; no event is raised but the
-                // next read is still queued.
+                // Zero bytes means the remote side closed the stream; that ends the loop through
+                // NetworkError.
                 int bytesRead = stream.EndRead(res); // finish this read command
+                if (bytesRead == 0)
+                {
+                    _Error("Connection closed by " + ToString());
+                    return;
+                }
 
                 if (bytesRead > 0) // if we received data
                 {
