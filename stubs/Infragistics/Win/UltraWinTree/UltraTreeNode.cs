@@ -168,7 +168,7 @@ namespace Infragistics.Win.UltraWinTree
             }
         }
 
-        public void Remove(UltraTreeNode node)
+        internal void Remove(UltraTreeNode node)
         {
             if (_list.Remove(node))
             {
