@@ -45,7 +45,8 @@ namespace GarlaRo.Dialogs
         {
             Error,
             Warning,
-            Info
+            Info,
+            OK
         }
 
         public MessageForm()

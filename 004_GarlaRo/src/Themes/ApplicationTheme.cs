@@ -179,11 +179,13 @@ namespace GarlaRo.Themes
         /// </summary>
         public ApplicationTheme(string filename) 
         {
-            // The directory gets a trailing backslash because Save, Load and DeleteFile join
+            // The directory gets a trailing separator because Save, Load and DeleteFile join
             // FullPath and FileName with no separator.
-            this.FullPath = Path.GetDirectoryName(filename)+@"\";
+            this.FullPath = Path.GetDirectoryName(filename)+Path.DirectorySeparatorChar;
             // Setting the name also sets FileName to name + ".aat". As the first non-empty name,
             // it is also recorded as the original file, so a later rename deletes it on Save.
+            // The default name is cleared first, so a file named "New Theme" still sets FileName.
+            _data.Name = null;
             Name = Path.GetFileNameWithoutExtension(filename);
         }
 
@@ -557,6 +559,9 @@ namespace GarlaRo.Themes
             {
                 File.Delete(FullPath + _originalFilename);
             }
+            // The file now on disk is FileName, so a later Save no longer deletes the old name,
+            // which another theme may have taken since.
+            _originalFilename = FileName;
         }
 
         /// <summary>
@@ -689,12 +694,6 @@ namespace GarlaRo.Themes
         /// This is the single shared instance. The constructor is protected.
         /// </summary>
         public static readonly ApplicationThemeManager Instance = new ApplicationThemeManager();
-
-        /// <summary>
-        /// Callback type for when the theme is changed
-        /// </summary>
-        /// <param name="theme">New current theme</param>
-        public delegate void ThemeChangedHandler(ApplicationTheme theme);
 
         /// <summary>
         /// Delegate to handle user notification of the theme change event

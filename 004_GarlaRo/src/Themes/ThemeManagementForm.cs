@@ -47,7 +47,7 @@ namespace GarlaRo.Themes
 		 protected Dictionary<ThemeSetting, Panel_Color> _listProperties = new Dictionary<ThemeSetting, Panel_Color>();
 
 		 private bool _themesAreDirty = false;
-		 private ApplicationTheme _originalTheme;
+		 private string _originalThemeName;
 		 /// <summary>
 		 /// Copies taken when the form opened or last saved, restored on Cancel.
 		 /// </summary>
@@ -155,7 +155,7 @@ namespace GarlaRo.Themes
             // These are deep copies kept for Cancel. An empty manager returns early above, leaving
             // no snapshot and an empty list.
             _CopyThemeList(_themeMgr.ThemeList);
-            _originalTheme = _themeMgr.CurrentTheme;
+            _originalThemeName = _themeMgr.CurrentTheme?.Name;
 
             // With no current theme, the first theme becomes current.
             if (selectedTheme == null)
@@ -171,6 +171,10 @@ namespace GarlaRo.Themes
             }
 
             _UpdateProperties(selectedTheme);
+
+            // After a colour edit the current theme is the manager's unlisted copy; select the
+            // listed theme of that name instead.
+            selectedTheme = _themeMgr.GetTheme(selectedTheme.Name) ?? selectedTheme;
 
             //it seems like we should be able to reach this point and ListBox_ThemesSelectedIndex Chanded did not get called.
             if (ListBox_Themes.Items.Contains(selectedTheme))
@@ -341,6 +345,9 @@ namespace GarlaRo.Themes
             // The counter is per form instance and starts at 1, so the first name is "NEW THEME
             // 1".
             string newthemename = "NEW THEME " + _newThemeCount.ToString();
+            // The manager skips a name it already has, so the number moves past taken names.
+            while (_themeMgr.GetTheme(newthemename) != null)
+                newthemename = "NEW THEME " + (++_newThemeCount).ToString();
             ApplicationTheme newTheme = new ApplicationTheme();
             newTheme.Name = newthemename;
             _themeMgr.Add(newTheme);
@@ -401,7 +408,10 @@ namespace GarlaRo.Themes
         public void CopyThemeHandler(Command cmd)
         {
             ApplicationTheme selectedTheme = _GetSelectedTheme();
-            ApplicationTheme newTheme = selectedTheme.Copy("Copy of " + selectedTheme.Name);
+            string copyName = "Copy of " + selectedTheme.Name;
+            while (_themeMgr.GetTheme(copyName) != null)
+                copyName = "Copy of " + copyName;
+            ApplicationTheme newTheme = selectedTheme.Copy(copyName);
             _themeMgr.Add(newTheme);
             ListBox_Themes.Items.Add(newTheme);
             ListBox_Themes.SelectedItem = newTheme;
@@ -425,7 +435,7 @@ namespace GarlaRo.Themes
 			// The snapshot is retaken after saving, so a later Cancel returns to the last saved
 			// state rather than the state when the form opened.
 			_CopyThemeList(_themeMgr.ThemeList);
-			_originalTheme = _themeMgr.CurrentTheme;
+			_originalThemeName = _themeMgr.CurrentTheme?.Name;
 			_themesAreDirty = false;
 
 			return true;
@@ -500,7 +510,8 @@ namespace GarlaRo.Themes
         {
             ApplicationTheme theme = _GetSelectedTheme();
 
-            if (theme != null)
+            // An empty name cannot be saved, so the theme keeps its last name until one is typed.
+            if (theme != null && TextBox_ThemeName.Text != "")
             {
                 theme.Name = TextBox_ThemeName.Text;
                 _themesAreDirty = true;
@@ -558,7 +569,7 @@ namespace GarlaRo.Themes
                 {
                     _themeMgr.Add(theme.Copy());
                 }
-                _themeMgr.CurrentTheme = _originalTheme;
+                _themeMgr.CurrentTheme = _themeMgr.GetTheme(_originalThemeName);
             }
             // ----  IF NOT CANCELLED, SAVE AND APPLY ----
             else
@@ -578,6 +589,7 @@ namespace GarlaRo.Themes
 		{
 			if( disposing )
 			{
+				_themeMgr.ThemeChanged -= new ThemeChangedHandler(OnThemeChanged);
 				if( components != null )
 				{
 					components.Dispose();

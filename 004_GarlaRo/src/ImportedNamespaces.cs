@@ -1,0 +1,9 @@
+// Namespaces that ThemeManagementForm imports but takes nothing from.
+
+namespace GarlaRo.XMLUtilities
+{
+}
+
+namespace InfragisticsWinGridUtility
+{
+}
