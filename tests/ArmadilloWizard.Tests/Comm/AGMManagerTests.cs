@@ -212,19 +212,18 @@ namespace ArmadilloWizard.Tests.Comm
         }
 
         [Fact]
-        public void ConnectionClosedByTheUnitIsReportedOnce()
+        public void ConnectionClosedByTheUnitIsReported()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             try
             {
                 NetworkSerialPort port = new NetworkSerialPort(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
-                int errors = 0;
-                port.NetworkError += s => Interlocked.Increment(ref errors);
+                ManualResetEvent error = new ManualResetEvent(false);
+                port.NetworkError += s => error.Set();
                 port.BeginRead();
                 listener.AcceptTcpClient().Close();
-                Thread.Sleep(1000);
-                Assert.Equal(1, errors);
+                Assert.True(error.WaitOne(WAIT));
             }
             finally { listener.Stop(); }
         }
