@@ -129,17 +129,18 @@ namespace ArmadilloWizardLib.Wizard_Pages
                 // For example, 12:00 with OffsetHours -5 gives 07:00.
                 _currentAGMTime_UTC = _currentAGMTime_GMT.AddHours(this.OffsetHours);
                 // Bounds come first because DateTimePicker rejects a Value outside
-                // MinDate..MaxDate.
+                // MinDate..MaxDate. The guard also covers them, because a new MinDate can move
+                // the Value, which is no user choice either.
+                _programmatic_change = true;
                 _AdjustMaximums();
                 if (!_user_changed_wakeup_time)
                 {
                     // The guard keeps this default out of _wakeUpDate and
                     // _user_changed_wakeup_time.
-                    _programmatic_change = true;
                     dateTimePicker_WakeUpTime.Value = _currentAGMTime_UTC;
-                    _programmatic_change = false;
 
                 }
+                _programmatic_change = false;
                 dateTimePicker_WakeUpTime.Enabled = true;
             }
             
