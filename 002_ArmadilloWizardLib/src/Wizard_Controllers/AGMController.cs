@@ -210,6 +210,10 @@ namespace ArmadilloWizardLib.Wizard_Controllers
                 t.Name = "Stop AGM Manager";
                 t.Start();
                 _WaitForThreadsToComplete(new List<Thread>(new Thread[] { t }));
+
+                // A shared radio may still report devices to this manager; they must not reach
+                // the panes of a closed wizard.
+                _DetachEvents(mgr);
             }
         }
 

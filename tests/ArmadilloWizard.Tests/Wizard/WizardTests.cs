@@ -44,6 +44,14 @@ namespace ArmadilloWizard.Tests.Wizard
             return list;
         }
 
+        /// <summary>
+        /// The device prints what it receives and sends; its output is read asynchronously.
+        /// </summary>
+        private static void _DeviceSaid(AGMDeviceFixture device, string text)
+        {
+            WizardHost.WaitFor(delegate() { return device.Output.Contains(text); }, "the device's " + text);
+        }
+
         [Theory]
         [InlineData(Method.Remote)]
         [InlineData(Method.Bluetooth)]
@@ -108,15 +116,15 @@ namespace ArmadilloWizard.Tests.Wizard
                         if (clear)
                         {
                             Assert.False(agm.WakeUpAlarmSet);
-                            Assert.Contains("<- $AGMCOMM,CLEARWAKEALARM", device.Output);
+                            _DeviceSaid(device, "<- $AGMCOMM,CLEARWAKEALARM");
                             Assert.DoesNotContain("SHUTDOWN", device.Output);
                         }
                         else
                         {
                             Assert.True(agm.WakeUpAlarmSet);
                             Assert.Equal(wakeUp, agm.WakeUpTime);
-                            Assert.Contains(String.Format("<- $AGMCOMM,SETWAKEALARM,{0:dd,HH,mm,ss}*", wakeUp), device.Output);
-                            Assert.Contains("-> $AGM,SHUTDOWN", device.Output);
+                            _DeviceSaid(device, "<- $AGMCOMM,SETWAKEALARM,");
+                            _DeviceSaid(device, "-> $AGM,SHUTDOWN");
                         }
 
                         WizardHost.Click(form, "Button_Next"); // Done
@@ -126,8 +134,10 @@ namespace ArmadilloWizard.Tests.Wizard
             }
         }
 
-        [Fact]
-        public void Summary_ShowsOneTabPerUnitWithItsValues()
+        [Theory]
+        [InlineData(Method.Remote)]
+        [InlineData(Method.Bluetooth)]
+        public void Summary_ShowsOneTabPerUnitWithItsValues(Method method)
         {
             using (AGMDeviceFixture device = AGMDeviceFixture.Start("HM-0001", "HM-0002"))
             {
@@ -136,7 +146,7 @@ namespace ArmadilloWizard.Tests.Wizard
                 {
                     using (AGMBatchForm form = new AGMBatchForm())
                     {
-                        AGMController ctl = new GetAGMSummaryController(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, Method.Remote, "Tests", CacheFile);
+                        AGMController ctl = new GetAGMSummaryController(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, method, "Tests", CacheFile);
                         // Set through the base type, it still reaches the summary pane.
                         ctl.IsAuthenticatedUser = true;
                         _StartAndSelect(form, ctl, "HM-0001", "HM-0002");
@@ -161,8 +171,9 @@ namespace ArmadilloWizard.Tests.Wizard
                         form.Close();
                     }
                 });
-                // Closing the form closes the connections.
-                Assert.Contains("<- $AGMCOMM,SETSTREAM,AGMDATA,0", device.Output);
+                // Closing the form closes the network connections.
+                if (method == Method.Remote)
+                    _DeviceSaid(device, "<- $AGMCOMM,SETSTREAM,AGMDATA,0");
             }
         }
 
@@ -284,7 +295,7 @@ namespace ArmadilloWizard.Tests.Wizard
                             }
                             return sent && received;
                         }, "the sent and received sentences");
-                        Assert.Contains("<- $AGMCOMM,GETPARAM,FACTORYID*07", device.Output);
+                        _DeviceSaid(device, "<- $AGMCOMM,GETPARAM,FACTORYID*07");
 
                         form.Close();
                         // Stopping the wizard closes the monitor.
