@@ -15,8 +15,9 @@ using Xunit;
 namespace ArmadilloWizard.Tests.GarlaRo
 {
     /// <summary>
-    /// Every theme test works on the one shared manager, so they share a collection and run one at a time.
-    /// Each starts from an empty manager whose themes live in a fresh temporary folder.
+    /// Every theme test works on the one process-wide manager, which the wizard tests' host also sets up, so
+    /// they run in the wizard tests' collection ("AGMDevice"), one at a time with them. Each starts from an
+    /// empty manager whose themes live in a fresh temporary folder.
     /// </summary>
     public abstract class ThemeTestBase : IDisposable
     {
@@ -45,7 +46,7 @@ namespace ArmadilloWizard.Tests.GarlaRo
         }
     }
 
-    [Collection("GarlaRo themes")]
+    [Collection("AGMDevice")]
     public class ThemeTests : ThemeTestBase
     {
         private static PropertyInfo[] ColorProperties
