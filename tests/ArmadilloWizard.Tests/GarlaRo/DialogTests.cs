@@ -14,7 +14,6 @@ namespace ArmadilloWizard.Tests.GarlaRo
     /// The dialogs run modally under Xvfb and are driven through their own controls: a script posted once the
     /// dialog shows, and a Forms timer that answers a message box, since it also ticks inside the nested modal loop.
     /// </summary>
-    [Collection("AGMDevice")]
     public class DialogTests : ThemeTestBase
     {
         private static T Find<T>(Control root, string name) where T : Control

@@ -46,7 +46,6 @@ namespace ArmadilloWizard.Tests.GarlaRo
         }
     }
 
-    [Collection("AGMDevice")]
     public class ThemeTests : ThemeTestBase
     {
         private static PropertyInfo[] ColorProperties
