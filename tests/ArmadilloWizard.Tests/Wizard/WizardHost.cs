@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -17,6 +18,27 @@ namespace ArmadilloWizard.Tests.Wizard
     public static class WizardHost
     {
         public const int TIMEOUT = 30000;
+
+        /// <summary>
+        /// The hibernate wizard ends with a sound. With no sound card, Mono plays it on a device
+        /// that never takes a sample, so the thread-pool thread playing it spins at full CPU until
+        /// the process ends, and the pool stops adding the threads that deliver the units' replies.
+        /// ALSA is pointed at a silent device (asound-null.conf beside this file) instead.
+        /// </summary>
+        static WizardHost()
+        {
+            string conf = Path.Combine("tests", "ArmadilloWizard.Tests", "Wizard", "asound-null.conf");
+            string assembly = new Uri(typeof(WizardHost).Assembly.CodeBase).LocalPath;
+            for (DirectoryInfo dir = new DirectoryInfo(Path.GetDirectoryName(assembly)); dir != null; dir = dir.Parent)
+            {
+                if (File.Exists(Path.Combine(dir.FullName, conf)))
+                {
+                    Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", Path.Combine(dir.FullName, conf));
+                    return;
+                }
+            }
+            throw new FileNotFoundException(conf + " was not found above the test assembly.");
+        }
 
         /// <summary>
         /// Runs body on a new STA thread and rethrows what it threw.
