@@ -3,6 +3,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using WelreRex.Logging;
@@ -125,8 +126,10 @@ namespace ArmadilloWizardLib.Comm
 
         /// <summary>
         /// Connects only when not already connected, so Send and BeginRead can call it every time;
-        /// the timing fields are stamped only on a real connect.
+        /// the timing fields are stamped only on a real connect. Synchronized, because a polling
+        /// thread may Send while OpenPort's BeginRead connects, and a second Connect would fail.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         protected void _Connect()
         {
             try

@@ -212,6 +212,32 @@ namespace ArmadilloWizard.Tests.Comm
         }
 
         [Fact]
+        public void PollingWhileThePortOpensConnectsOnceAndTheReplyArrives()
+        {
+            // The summary wizard polls a unit on one thread while another opens its port; the two
+            // connect at the same moment in most rounds.
+            for (int i = 0; i < 20; i++)
+            {
+                List<AGMInfo> found = new List<AGMInfo>();
+                AGMManager mgr = _Discover("Network", found);
+                try
+                {
+                    AGMInfo agm = found.Single(a => a.AGMName == "HM-0001");
+                    ManualResetEvent go = new ManualResetEvent(false);
+                    bool polled = false;
+                    Thread poll = new Thread(() => { go.WaitOne(); polled = mgr.SendCommand(agm, new GetState(GetState.STATES.BATTERY).Sentence, false); });
+                    poll.Start();
+                    go.Set();
+                    Assert.True(mgr.OpenPort(agm));
+                    poll.Join();
+                    Assert.True(polled);
+                    Assert.True(SpinWait.SpinUntil(() => agm.BatteryVoltage > 0, WAIT), "the polled battery reply");
+                }
+                finally { mgr.Dispose(); }
+            }
+        }
+
+        [Fact]
         public void ConnectionClosedByTheUnitIsReported()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
