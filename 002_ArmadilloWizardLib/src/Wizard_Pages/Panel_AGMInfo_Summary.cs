@@ -159,7 +159,6 @@ namespace ArmadilloWizardLib.Wizard_Pages {
         for (i = 0; i < 5000; i += 100) {
           if (!_stillPolling) { break; }
           Thread.Sleep(100);
-          Application.DoEvents();
         }
         GC.Collect();
       }
