@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.IO.Ports;
 using System.Media;
 using System.Windows.Forms;
 using Xunit;
@@ -232,23 +233,28 @@ namespace ArmadilloWizard.Tests.Wizard
                     AGM2Controller ctl = new AGM2Controller(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, Method.USB);
                     form.WizardController2 = ctl;
                     form.Show();
-                    string port = WizardHost.Field<Panel_ChooseAGM2s>(ctl, "pane_ChooseAGMs").SelectedPort;
+                    Panel_ChooseAGM2s pane = WizardHost.Field<Panel_ChooseAGM2s>(ctl, "pane_ChooseAGMs");
 
+                    // The machine's first serial port is offered, or nothing when it has none.
+                    string[] ports = SerialPort.GetPortNames();
+                    Assert.Equal(ports.Length > 0 ? ports[0] : null, pane.SelectedPort);
+
+                    // Without a port the wizard stays open.
+                    pane.SelectedPort = null;
                     WizardHost.Click(form, "Button_Next");
-                    Application.DoEvents();
+                    Assert.False(ctl.IsWizardDone);
+                    Assert.Empty(ctl.AGMManager.SelectedAGMs);
 
-                    if (port == null)
-                    {
-                        // No serial port on this machine: the wizard stays open.
-                        Assert.False(ctl.IsWizardDone);
-                        Assert.Empty(ctl.AGMManager.SelectedAGMs);
-                    }
-                    else
-                    {
-                        Assert.True(ctl.IsWizardDone);
-                        Assert.Equal(DialogResult.OK, form.DialogResult);
-                        Assert.Equal(port, ((AGM2SerialPortInfo)ctl.AGMManager.SelectedAGMs[0]).Port.PortName);
-                    }
+                    // The wizard does not open the port, so a machine without one lists a name of
+                    // its own: the chosen port is followed on every machine.
+                    string port = ports.Length > 0 ? ports[0] : "/dev/ttyS0";
+                    if (ports.Length == 0)
+                        WizardHost.Field<ComboBox>(pane, "comboBox_COMPorts").Items.Add(port);
+                    pane.SelectedPort = port;
+                    WizardHost.Click(form, "Button_Next");
+                    Assert.True(ctl.IsWizardDone);
+                    Assert.Equal(DialogResult.OK, form.DialogResult);
+                    Assert.Equal(port, ((AGM2SerialPortInfo)ctl.AGMManager.SelectedAGMs[0]).Port.PortName);
                 }
             });
         }
