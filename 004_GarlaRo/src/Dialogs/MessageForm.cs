@@ -564,7 +564,8 @@ namespace GarlaRo.Dialogs
             this.MinimizeBox = false;
             this.MinimumSize = new System.Drawing.Size(385, 160);
             this.Name = "MessageForm";
-            this.Padding = new System.Windows.Forms.Padding(12);
+            // The bottom padding holds the button row, so a form that sizes itself to panel_Main keeps the buttons below it.
+            this.Padding = new System.Windows.Forms.Padding(12, 12, 12, 41);
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Title";
