@@ -235,7 +235,12 @@ namespace ArmadilloWizardLib.Wizard_Controllers
                 if (agmManager.StartsWithRefresh)
                     agmManager.Refresh();
                 else
+                {
+                    // No search runs until the user refreshes, so the list leaves its search state.
                     agmManager.StartAGMDiscovery();
+                    pane_ChooseAGMs.StopAGMSearch();
+                    UpdateRefreshState(true, agmManager.SupportsRefresh);
+                }
 
                 _ShowMessageMonitoringForm();
             }

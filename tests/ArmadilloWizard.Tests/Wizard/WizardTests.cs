@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.IO.Ports;
+using System.Linq;
 using System.Media;
 using System.Windows.Forms;
 using Xunit;
@@ -80,6 +81,38 @@ namespace ArmadilloWizard.Tests.Wizard
                     }
                 });
             }
+        }
+
+        [Fact]
+        public void Detection_OverUSB_SearchesOnRefresh()
+        {
+            WizardHost.Run(delegate()
+            {
+                using (AGMBatchForm form = new AGMBatchForm())
+                {
+                    GetAGMSummaryController ctl = new GetAGMSummaryController(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, Method.USB, "Tests", CacheFile);
+                    form.WizardController = ctl;
+                    form.Show();
+                    WizardHost.Click(form, "Button_Next");
+
+                    // USB does not search on its own: the list waits for Refresh.
+                    Panel_ChooseAGMs pane = WizardHost.Field<Panel_ChooseAGMs>(ctl, "pane_ChooseAGMs");
+                    Assert.Equal(Panel_ChooseAGMs.DETECTION_MODE.DONE_SEARCHING, pane.PanelMode);
+                    Assert.True(ctl.RefreshEnabled);
+
+                    bool completed = false;
+                    ctl.AGMManager.AGMDiscoveryCompleted += delegate(object sender) { completed = true; };
+                    WizardHost.Click(form, "Button_Refresh");
+                    WizardHost.WaitFor(delegate() { return completed && ctl.RefreshEnabled; }, "USB discovery completed");
+                    Assert.Equal(Panel_ChooseAGMs.DETECTION_MODE.DONE_SEARCHING, pane.PanelMode);
+
+                    // With no unit on any port the pane says so.
+                    System.Collections.Generic.List<Form> messages = Application.OpenForms.Cast<Form>().Where(f => f is global::GarlaRo.Dialogs.MessageForm).ToList();
+                    Assert.True(pane.ListBox_DetectedAGMs.Items.Count > 0 || messages.Count == 1);
+                    messages.ForEach(f => f.Close());
+                    WizardHost.Click(form, "Button_Cancel");
+                }
+            });
         }
 
         [Theory]
