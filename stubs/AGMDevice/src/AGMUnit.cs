@@ -187,6 +187,9 @@ namespace AGMDevice
                 case "GETSTATE":
                     if (f.Length > 2)
                         replies.Add(_State(f[2]));
+                    // Asked whether it is monitoring, a unit also reports its state.
+                    if (f.Length > 2 && f[2] == "MONITOR")
+                        replies.Add(Sentence("AGMSTATE", Monitoring ? "MONITORING" : "READY"));
                     break;
                 case "GETCURRENTTIME":
                     DateTime now = Now;

@@ -193,6 +193,8 @@ namespace ArmadilloWizard.Tests.Wizard
                         {
                             AGMInfo agm = panel.AGM;
                             WizardHost.WaitFor(delegate() { return agm.BatteryVoltage > 0 && agm.FirmwareVersion != ""; }, "polled values");
+                            // Asked whether it monitors, an idle unit also reports Ready.
+                            WizardHost.WaitFor(delegate() { return WizardHost.Field<LEDPanel_AGMState>(panel, "LedPanel_AGMState").State == LEDPanel_AGMState.AGMState.Ready; }, "state Ready");
                             Application.DoEvents();
                             Assert.Equal("Voltage: " + agm.BatteryVoltage + " V", WizardHost.Field<Infragistics.Win.UltraWinTree.UltraTreeNode>(panel, "_nodeBatteryVoltage").Text);
                             Assert.Equal("Firmware: " + agm.FirmwareVersion, WizardHost.Field<Infragistics.Win.UltraWinTree.UltraTreeNode>(panel, "_nodeFirmwareVersion").Text);
