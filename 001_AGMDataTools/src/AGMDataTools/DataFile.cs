@@ -219,7 +219,7 @@ namespace AGMDataTools
 
         /// <summary>
         /// Splits the portion [portStart, portStart + portWidth) of the records into numSamples
-        /// near-equal groups and stores one summary point per group. Accelerometer, geophone and
+        /// near-equal groups and stores one summary point per non-empty group. Accelerometer, geophone and
         /// antenna give max minus min, the three Amr channels give the mean, and the lock flags and
         /// digital lock value are summed or averaged. Each call replaces DataSet.
         /// </summary>
@@ -309,11 +309,11 @@ namespace AGMDataTools
                 // Group boundaries use integer division, so the groups cover numRecords exactly
                 // with sizes differing by at most one. For example, 10 records over 3 samples give
                 // groups 0-2, 3-5 and 6-9. If numRecords is less than numSamples, some groups are
-                // empty; then the mean divisions below divide by zero.
+                // empty and give no point.
                 long dataPointFirstRecord = (DataPoint * numRecords) / numSamples;
                 long dataPointCount = (((DataPoint + 1) * numRecords) / numSamples - dataPointFirstRecord);
-                // DPT falls back to the current time only for an empty group; otherwise it takes
-                // the first record's timestamp.
+                if (dataPointCount == 0) continue;
+                // DPT takes the first record's timestamp.
                 DateTime DPT = DateTime.Now;
 
                 for (long recordIdx = 0; recordIdx < dataPointCount; recordIdx++)

@@ -92,6 +92,15 @@ namespace ArmadilloWizard.Tests.AGMDataTools
             Assert.Equal(new[] { 9, 4 }, file.DataSet.AccelerometerX);   // records 7,8,9,0,1 then 2..6
         }
 
+        [Fact]
+        public void ResampleOfFewerRecordsThanSamplesGivesOnePointPerRecord()
+        {
+            AGMDataFile file = new AGMDataFile(_WriteFile("short.dat", 3, null, T0.Month, 0));
+            file.Resample(5, 0, 1);
+            file.Close();
+            Assert.Equal(new[] { T0, T0.AddMilliseconds(100), T0.AddMilliseconds(200) }, file.DataSet.TimeStamp);
+        }
+
         [Theory]
         [InlineData("badtime.dat", 0, 0)]
         [InlineData("badsize.dat", 3, 7)]
