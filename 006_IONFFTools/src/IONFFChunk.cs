@@ -212,9 +212,9 @@ namespace IONFF_Tools
                    value  += ((char) pBytes[restoreVal]).ToString();
                 }
                 Add(new SITEINFOPiece(key,value));
-                // The next entry starts one byte past where the value stopped, at its zero byte or
-                // at the end of the declared length.
-                i = restoreVal + 1; // skip the terminator of the value just read
+                // The next entry starts at the end of the declared length, or one byte past where
+                // the value stopped if that is further (a terminator after a full-length value).
+                i = Math.Max(restoreVal + 1, i + valueLen); // skip the terminator and any padding
             }
         }
     }

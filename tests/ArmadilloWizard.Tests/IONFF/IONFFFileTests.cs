@@ -90,6 +90,15 @@ namespace ArmadilloWizard.Tests.IONFF
         }
 
         [Fact]
+        public void SiteInfoValueWithPaddingBeforeTheNextEntry()
+        {
+            byte[] padded = Label("SITE").Concat(BitConverter.GetBytes(8u)).Concat(new byte[4])
+                .Concat(Encoding.ASCII.GetBytes("abc")).Concat(new byte[5]).ToArray();
+            SITEINFO site = new SITEINFO(padded.Concat(SiteEntry("JOB", "42")).ToArray());
+            Assert.Equal(new[] { "abc", "42" }, site.Select(p => p.Value));
+        }
+
+        [Fact]
         public void BadSizeFieldAndPayloadPastTheEndAreErrorsNotExceptions()
         {
             byte[] file = File(7, Chunk("PASINFO", new byte[1024]), Chunk("SERIES", new byte[64], 1000));
