@@ -32,16 +32,15 @@ namespace EvtaTec
 
         public double LatEnc
         {
-            // For example, 48.1173 gives 48*100 + 7.038 = 4807.038. Floor on a negative value
-            // rounds away from zero, so for southern values the result is not a mirror of the
-            // positive one.
-            get { return Math.Floor(_Latitude) * 100 + Min; }
+            // For example, 48.1173 gives 48*100 + 7.038 = 4807.038, and -48.1173 gives its
+            // mirror, -4807.038.
+            get { return Math.Truncate(_Latitude) * 100 + Min; }
             set
             {
                 Double temp, frac;
                 // For example, 4807.038 gives temp = 48, minutes 7.038, 7.038/60 = 0.1173, so the
                 // stored value is 48.1173.
-                temp = (Math.Floor(value / 100));
+                temp = (Math.Truncate(value / 100));
                 frac = ((value - (temp * 100)) / 60);
                 _Latitude = temp + frac;
             }
@@ -59,8 +58,9 @@ namespace EvtaTec
         {
             get
             {
-                // The fractional part of the degrees times 60. For 48.1173 that is 7.038.
-                return 60.0 * (Deg - Math.Floor(Deg));
+                // The fractional part of the degrees times 60, with their sign. For 48.1173 that
+                // is 7.038.
+                return 60.0 * (Deg - Math.Truncate(Deg));
             }
         }
 
@@ -68,7 +68,7 @@ namespace EvtaTec
         {
             get
             {
-                return 60.0 * (Min - Math.Floor(Min));
+                return 60.0 * (Min - Math.Truncate(Min));
             }
         }
 
@@ -119,12 +119,12 @@ namespace EvtaTec
 
         public double LonEnc
         {
-            // For example, 11.5167 gives 11*100 + 31.0 = 1131.0.
-            get { return Math.Floor(_Longitude) * 100 + Min; }
+            // For example, 11.5167 gives 11*100 + 31.0 = 1131.0, and -11.5167 gives -1131.0.
+            get { return Math.Truncate(_Longitude) * 100 + Min; }
             set
             {
                 Double temp, frac;
-                temp = (Math.Floor(value / 100));
+                temp = (Math.Truncate(value / 100));
                 frac = ((value - (temp * 100)) / 60);
                 _Longitude = temp + frac;
             }
@@ -142,7 +142,7 @@ namespace EvtaTec
         {
             get
             {
-                return 60.0 * (Deg - Math.Floor(Deg));
+                return 60.0 * (Deg - Math.Truncate(Deg));
             }
         }
 
@@ -150,7 +150,7 @@ namespace EvtaTec
         {
             get
             {
-                return 60.0 * (Min - Math.Floor(Min));
+                return 60.0 * (Min - Math.Truncate(Min));
             }
         }
 

@@ -15,6 +15,11 @@ namespace ArmadilloWizard.Tests.EvtaTec
             lat.LatEnc = 4807.038;
             Assert.Equal(48.1173, lat.Lat, 9);
             Assert.Equal(1131.0, new Longitude(11.5166666667).LonEnc, 6);
+            Assert.Equal(-4807.038, new Latitude(-48.1173).LatEnc, 6);          // south and west: the mirror
+            Assert.Equal(-1131.0, new Longitude(-11.5166666667).LonEnc, 6);
+            Longitude lon = new Longitude();
+            lon.LonEnc = -1131.0;
+            Assert.Equal(-11.5166666667, lon.Lon, 9);
         }
 
         [Theory]
