@@ -348,6 +348,13 @@ namespace XModem
                                 _packetNumber = 0;
                             }
                         }
+                        else if ((packetNotpn_ok) && (checksums_ok) && (xbuff[1] == (byte)(_packetNumber - 1)))
+                        {
+                            // The block already written, sent again because our ACK was lost:
+                            // ACK it again and write nothing.
+                            SendStatusUpdate("GOT REPEATED BLOCK");
+                            _WriteByte(ACK);
+                        }
                         else
                         {
                             WelreRex.Logging.ApplicationLogger.Instance.Log("Data checks failed. Sending NACK.", WelreRex.Logging.ApplicationLogger.Severity.Critical);

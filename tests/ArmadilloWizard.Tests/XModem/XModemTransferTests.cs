@@ -130,6 +130,27 @@ namespace ArmadilloWizard.Tests.XModem
             Assert.All(line[0].Frames, f => Assert.Equal(1029, f.Length));
         }
 
+        /// <summary>A receiver whose second ACK is garbled on the line.</summary>
+        private class LosesSecondAck : XM
+        {
+            private int _acks;
+            public LosesSecondAck(global::XModem.XModem_Port port) : base(port) { }
+            protected override void _WriteByte(byte b) { base._WriteByte(b == 0x06 && ++_acks == 2 ? (byte)0x3F : b); }
+        }
+
+        [Fact]
+        public void ABlockResentAfterALostAckIsAckedAndWrittenOnce()
+        {
+            MemoryPort[] line = MemoryPort.Pair();
+            byte[] src = MakeFile(2560);
+            XM.TransferResult sent, received;
+            byte[] got = Transfer(new XM(line[0]), new LosesSecondAck(line[1]), src, (uint)src.Length, out sent, out received);
+
+            Assert.Equal(XM.TransferResult.Success, sent);
+            Assert.Equal(src, got);
+            Assert.Equal(new byte[] { 1, 2, 2, 3 }, line[0].Frames.Select(f => f[1]).ToArray());
+        }
+
         [Fact]
         public void CanCanCancelsBothEnds()
         {
