@@ -450,10 +450,11 @@ namespace ArmadilloWizardLib.Data
         /// <summary>
         /// Shows the header start and end shifted by the header's time offset. MinValue and
         /// MaxValue are left as they are, and any overflow from Add is ignored, so the raw time is
-        /// shown instead.
+        /// shown instead. A file without a header shows its Error.
         /// </summary>
         public override string ToString()
         {
+            if (HeaderInfo == null) return Error;
             DateTime start = HeaderInfo.StartTime;
             DateTime end = HeaderInfo.EndTime;
             if (start != DateTime.MinValue && start != DateTime.MaxValue)
@@ -480,8 +481,8 @@ namespace ArmadilloWizardLib.Data
         #region IComparable
 
         /// <summary>
-        /// Orders files by header start time. Equal start times return 1, not 0. A non-file object
-        /// compares as equal, and a null obj throws on GetType.
+        /// Orders files by header start time, a file without a header first. Equal start times
+        /// return 1, not 0. A non-file object compares as equal, and a null obj throws on GetType.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -490,6 +491,8 @@ namespace ArmadilloWizardLib.Data
             
             Data_PSSFile ot = (Data_PSSFile)obj;
             if (ot == this) return 0;
+            if (this.HeaderInfo == null) return (ot.HeaderInfo == null) ? 0 : -1;
+            if (ot.HeaderInfo == null) return 1;
             if (this.HeaderInfo.StartTime < ot.HeaderInfo.StartTime) return -1;
             return 1;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using ArmadilloWizardLib.Data;
 using Xunit;
@@ -192,6 +193,19 @@ namespace ArmadilloWizard.Tests.Data
             Assert.Contains(message, pss.Error);
             Assert.Null(pss.HeaderInfo);
             Assert.Empty(pss.Passages);
+            Assert.Equal(pss.Error, pss.ToString());
+        }
+
+        [Fact]
+        public void PSSFiles_Sorted_PutAFileWithoutHeaderFirst()
+        {
+            byte[] b = new byte[512];
+            PutTime(b, 0, T0); PutTime(b, 12, T0.AddHours(1));
+            Data_PSSFile good = new Data_PSSFile(new MemoryStream(b), "a.pss");
+            Data_PSSFile bad = new Data_PSSFile(new MemoryStream(new byte[0]), "b.pss");
+            List<Data_PSSFile> files = new List<Data_PSSFile> { good, bad };
+            files.Sort();
+            Assert.Same(bad, files[0]);
         }
     }
 }
