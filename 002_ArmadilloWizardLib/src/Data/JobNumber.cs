@@ -120,9 +120,9 @@ namespace ArmadilloWizardLib.Data
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // Uses reference hashing, so two JobNumbers that are Equal can still have different
-            // hash codes.
-            return base.GetHashCode();
+            // Equals can match on the Number or on the JobName alone, so only one shared value
+            // keeps every pair of equal JobNumbers on the same hash code.
+            return 0;
         }
 
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using ArmadilloWizardLib;
 using ArmadilloWizardLib.Data;
@@ -76,6 +77,15 @@ namespace ArmadilloWizard.Tests.Data
             Assert.True(a.Equals(unnumbered));
             Assert.True(a.Equals(1234));
             Assert.False(a.Equals(null));
+        }
+
+        [Fact]
+        public void JobNumber_EqualJobs_AreFoundInAHashSet()
+        {
+            JobNumber a = new JobNumber { Number = "MT1234", JobName = "Line" };
+            HashSet<JobNumber> set = new HashSet<JobNumber> { a };
+            Assert.Contains(new JobNumber(a) { JobName = "Other" }, set);
+            Assert.Contains(new JobNumber { JobName = "LINE" }, set);
         }
 
         [Theory]
