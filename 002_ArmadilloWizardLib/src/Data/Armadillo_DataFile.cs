@@ -1168,9 +1168,8 @@ namespace ArmadilloWizardLib.Data
         {
             classification = Classification;
             selectedPassTime = SelectedPassTime;
-            // Both outputs receive the same SelectedPassTime value. This method applies no offset
-            // conversion to the UTC output.
-            selectedPassTimeUTC = SelectedPassTime;
+            // SelectedPassTime is kept in GPS time, so the UTC output takes off the leap seconds.
+            selectedPassTimeUTC = Armadillo_Util.GetUTCTimeFromGPSTime(SelectedPassTime);
             notes = Notes;
             // This is read through TimeOffsetInHours, so any days or seconds in the stored offset
             // do not appear in the result.

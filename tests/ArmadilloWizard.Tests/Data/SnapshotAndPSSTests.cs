@@ -83,6 +83,18 @@ namespace ArmadilloWizard.Tests.Data
         }
 
         [Fact]
+        public void Snapshot_UserSettings_GiveSelectedPassTimeInUtc()
+        {
+            DataFile_Snapshot snap = new DataFile_Snapshot();
+            snap.TimeOffsetInHours = -5;
+            snap.SelectedPassTime = T0;
+            snap.GetCurrentUserSettings(out _, out DateTime gps, out DateTime utc, out _, out double offset, out _);
+            Assert.Equal(T0, gps);
+            Assert.Equal(T0.AddSeconds(-18), utc);
+            Assert.Equal(-5, offset);
+        }
+
+        [Fact]
         public void Snapshot_Version3_IsConvertedToGpsTime()
         {
             MemoryStream ms = new MemoryStream();
