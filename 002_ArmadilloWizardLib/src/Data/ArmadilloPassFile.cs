@@ -1230,11 +1230,17 @@ namespace ArmadilloWizardLib.Data
                 throw new IOException("File [" + FilePath + "] does not exist");
 
             FileStream stream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
-            LoadHeader(stream);
+            try
+            {
+                LoadHeader(stream);
 
 
-            this.DataVersion = this.Header.DataVersion;
-            stream.Close();
+                this.DataVersion = this.Header.DataVersion;
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         public void LoadData()
@@ -1243,9 +1249,14 @@ namespace ArmadilloWizardLib.Data
                 throw new IOException("File [" + FilePath + "] does not exist");
 
             FileStream stream = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
-            LoadData(stream);
-            
-            stream.Close();
+            try
+            {
+                LoadData(stream);
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         public void LoadAll()
@@ -1254,11 +1265,17 @@ namespace ArmadilloWizardLib.Data
                 throw new IOException("File [" + FilePath + "] does not exist");
 
             FileStream stream = new FileStream(this.FilePath, System.IO.FileMode.Open, FileAccess.Read);
-            LoadAll(stream);
+            try
+            {
+                LoadAll(stream);
 
 
-            this.DataVersion = this.Header.DataVersion;
-            stream.Close();
+                this.DataVersion = this.Header.DataVersion;
+            }
+            finally
+            {
+                stream.Close();
+            }
         }
 
         public void LoadHeader(System.IO.Stream stream)
