@@ -91,5 +91,22 @@ namespace ArmadilloWizard.Tests.WelreRex
             Assert.False(s.Contains("host"));
             Assert.Equal("after", s["b"]);
         }
+
+        [Fact]
+        public void SettingThatFailsToParseSkipsOnlyItself()
+        {
+            File.WriteAllText(_path,
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><AppSettings><Version>1</Version><Values>" +
+                "<Setting Key=\"pt\" Type=\"System.Drawing.Point\"><Point><X>abc</X><Y>1</Y></Point></Setting>" +
+                "<Setting Key=\"a\" Type=\"System.Int32\">1</Setting>" +
+                "<Setting Key=\"c\" Type=\"System.Drawing.Color\">#zz</Setting>" +
+                "<Setting Key=\"b\" Type=\"System.String\">after</Setting>" +
+                "</Values></AppSettings>");
+            TempSettings s = new TempSettings();
+            Assert.True(s.Load());
+            Assert.Equal(1, s["a"]);
+            Assert.Equal("after", s["b"]);
+            Assert.Equal(2, s.Count);
+        }
     }
 }

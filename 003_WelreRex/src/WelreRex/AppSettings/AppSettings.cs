@@ -364,6 +364,7 @@ namespace WelreRex.AppSettings
 
                             string curSetting = "<unknown>";
                             string type = "";
+                            int depth = xml.Depth;
 
                             try
                             {
@@ -387,10 +388,11 @@ namespace WelreRex.AppSettings
                             {
                                 ApplicationLogger.Instance.Log("- Failed to parse setting [" + curSetting + "]", ApplicationLogger.Severity.Warning);
 
-                                // Advances at least one node so a failing Setting is not retried
-                                // endlessly. Any leftover non-Setting node then ends the inner
-                                // loop.
-                                xml.Read();
+                                // Every reader above moves off the Setting start before it can
+                                // fail, so this reads past what is left of the failing Setting
+                                // (its content or closing tag) and stops at the node after it.
+                                while (!xml.EOF && (xml.Depth > depth || (xml.Depth == depth && xml.NodeType == XmlNodeType.EndElement)))
+                                    xml.Read();
                             }
                         }
                     }
