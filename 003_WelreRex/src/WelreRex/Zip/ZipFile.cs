@@ -261,7 +261,7 @@ namespace WelreRex.Zip
                 // Now get the file into the zip file
                 byte[] buffer = new byte[BLOCK_SIZE];
                 long fileSize = fileStream.Length;
-                int offset = 0;
+                long offset = 0;
                 int readBytes;
 
                 // relativePath is used as the entry name as given, and duplicate names are not
