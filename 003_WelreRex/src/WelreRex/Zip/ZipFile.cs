@@ -237,6 +237,7 @@ namespace WelreRex.Zip
         {
             // Returns false when no archive is open or the file is missing. Any other error is
             // logged and rethrown.
+            System.IO.Stream fileStream = null;
             try
             {
                 if (_zip == null)
@@ -256,7 +257,7 @@ namespace WelreRex.Zip
                 // Raised before the data is written, so handlers see the file about to be added.
                 if (OnAddFileToArchive != null) { OnAddFileToArchive(fullPath); }
 
-                System.IO.Stream fileStream = new System.IO.FileStream(fullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+                fileStream = new System.IO.FileStream(fullPath, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 
                 // Now get the file into the zip file
                 byte[] buffer = new byte[BLOCK_SIZE];
@@ -291,6 +292,7 @@ namespace WelreRex.Zip
             catch (Exception ex)
             {
                 Logging.ApplicationLogger.Instance.Log("Failed to add [" + fullPath + "] to archive: " + ex.Message, Logging.ApplicationLogger.Severity.Error);
+                if (fileStream != null) { fileStream.Close(); }
                 throw ex;
             }
             return true;
