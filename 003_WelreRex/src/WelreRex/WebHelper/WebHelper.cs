@@ -41,7 +41,11 @@ namespace WelreRex.WebHelper
 
             WebResponse webres = webreq.GetResponse();
 
-            img = Image.FromStream(webres.GetResponseStream());
+            // The image reads from its stream for as long as it lives, so it gets a copy that stays
+            // open after the response is closed.
+            MemoryStream imageStream = new MemoryStream();
+            webres.GetResponseStream().CopyTo(imageStream);
+            img = Image.FromStream(imageStream);
 
             webres.Close();
 
