@@ -45,6 +45,7 @@ namespace WelreRex.WebHelper
             // open after the response is closed.
             MemoryStream imageStream = new MemoryStream();
             webres.GetResponseStream().CopyTo(imageStream);
+            imageStream.Position = 0;
             img = Image.FromStream(imageStream);
 
             webres.Close();
