@@ -91,7 +91,8 @@ namespace GarlaRo.Themes
                         {
                             e.Graphics.FillRectangle(brush, e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         }
-                        selectedForecolorBrush = new SolidBrush(forecolor);
+                        // The row is drawn as unselected, so its text keeps the plain black brush.
+                        selectedForecolorBrush = Brushes.Black;
                     }
                 }
             }

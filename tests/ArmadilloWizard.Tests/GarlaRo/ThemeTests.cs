@@ -178,5 +178,20 @@ namespace ArmadilloWizard.Tests.GarlaRo
                 Assert.Equal(Color.Blue, link.VisitedLinkColor);
             }
         }
+
+        [Fact]
+        public void ListBoxRendererDrawsTheSelectedRowOfANoSelectionListInReadableText()
+        {
+            using (ListBox list = new ListBox { Tag = "NoSelection" })
+            using (Bitmap row = new Bitmap(120, 16))
+            using (Graphics g = Graphics.FromImage(row))
+            {
+                list.Items.Add("HM-0001");
+                new ListBoxRenderer().ListBox_Custom_DrawItem(list, new DrawItemEventArgs(g, list.Font, new Rectangle(0, 0, 120, 16), 0, DrawItemState.Selected));
+
+                Assert.Equal(Color.White.ToArgb(), row.GetPixel(119, 15).ToArgb());
+                Assert.Contains(Enumerable.Range(0, 120 * 16), i => row.GetPixel(i % 120, i / 120).GetBrightness() < 0.5f);
+            }
+        }
     }
 }
