@@ -37,6 +37,10 @@ namespace GarlaRo.Dialogs
         private delegate void Invoke_String(String s);
 
         private delegate void Invoke_Bool(bool b);
+
+        private delegate void Invoke_ShowNoModalType(Control owner, String title, String message, MessageFormType type);
+
+        private delegate void Invoke_ShowStatusType(Control owner, String title, String message, MessageFormType type, bool isModal);
         #endregion
 
         public delegate DialogResult ShowInvoke(Control owner, String title, String message, MessageFormType type);
@@ -213,6 +217,11 @@ namespace GarlaRo.Dialogs
         /// </summary>
         public void ShowNoModal(Control owner, String title, String message, MessageFormType type)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new Invoke_ShowNoModalType(ShowNoModal), new Object[] { owner, title, message, type });
+                return;
+            }
             _UpdateIcon(type);
 
             _ShowNoModal(owner, title, message);
@@ -221,6 +230,11 @@ namespace GarlaRo.Dialogs
 
         public void ShowStatus(Control owner, String title, String message, MessageFormType type, bool isModal)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new Invoke_ShowStatusType(ShowStatus), new Object[] { owner, title, message, type, isModal });
+                return;
+            }
             _UpdateIcon(type);
             _ShowStatus(owner, title, message, isModal);
             Refresh();

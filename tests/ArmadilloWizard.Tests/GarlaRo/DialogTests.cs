@@ -77,6 +77,40 @@ namespace ArmadilloWizard.Tests.GarlaRo
             }
         }
 
+        [Fact]
+        public void MessageFormShowsAStatusCalledFromAWorkerThread()
+        {
+            bool check = Control.CheckForIllegalCrossThreadCalls;
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                using (MessageForm box = new MessageForm())
+                {
+                    box.ShowNoModal(null, "AGM Detection", "Searching", MessageForm.MessageFormType.Info);
+                    Exception error = null;
+                    System.Threading.Thread worker = new System.Threading.Thread(delegate()
+                    {
+                        try
+                        {
+                            box.ShowNoModal(null, "AGM Detection", "No AGMs found", MessageForm.MessageFormType.Info);
+                            box.ShowStatus(null, "AGM Detection", "Searching again", MessageForm.MessageFormType.Info, false);
+                        }
+                        catch (Exception ex) { error = ex; }
+                    });
+                    worker.Start();
+                    while (!worker.Join(10))
+                        Application.DoEvents();
+
+                    Assert.Null(error);
+                    Assert.Equal("Searching again", Find<Label>(box, "Label_Message").Text);
+                }
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = check;
+            }
+        }
+
         private static SettingsPropertyCollection ColourSettings()
         {
             SettingsPropertyCollection settings = new SettingsPropertyCollection();
