@@ -52,6 +52,10 @@ namespace GarlaRo.Themes
 		 /// Copies taken when the form opened or last saved, restored on Cancel.
 		 /// </summary>
 		 private List<ApplicationTheme> _originalThemeList = new List<ApplicationTheme>();
+		 /// <summary>
+		 /// Themes deleted since the last save, whose files go at the next save.
+		 /// </summary>
+		 private List<ApplicationTheme> _deletedThemes = new List<ApplicationTheme>();
 
 		 protected CommandManager _cmdMgr;
 
@@ -376,8 +380,9 @@ namespace GarlaRo.Themes
 
             ApplicationTheme deletewin = _GetSelectedTheme();
             _themeMgr.Remove(deletewin);
-            // The theme file is deleted immediately, not deferred to OK or Apply.
-            deletewin.DeleteFile();
+            // The theme file is deleted at OK or Apply, so Cancel can still restore it.
+            _deletedThemes.Add(deletewin);
+            _themesAreDirty = true;
 
             // The index is read before removal and then clamped to the new last item. Deleting
             // index 2 of 3 leaves 2 items and selects index 1. Deleting the only item gives -1,
@@ -427,6 +432,13 @@ namespace GarlaRo.Themes
 
 		private bool _SaveChangesToThemeList()
 		{
+			// Deleted files go first, so a theme that has since taken a deleted name is written.
+			foreach (ApplicationTheme theme in _deletedThemes)
+			{
+				theme.DeleteFile();
+			}
+			_deletedThemes.Clear();
+
 			foreach (ApplicationTheme theme in _themeMgr.ThemeList)
 			{
 				theme.Save();
@@ -448,7 +460,8 @@ namespace GarlaRo.Themes
 
         public void ApplyChangesUpdateHandler(Command cmd)
         {
-			// Apply is enabled only after a colour or name edit and disabled again by a save.
+			// Apply is enabled only after a colour or name edit or a delete, and disabled again by a
+			// save.
 			cmd.Enabled = _themesAreDirty;
         }
 		

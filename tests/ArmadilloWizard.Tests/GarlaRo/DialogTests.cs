@@ -212,6 +212,9 @@ namespace ArmadilloWizard.Tests.GarlaRo
 
                     SetColour(form, "BackColor", Color.Blue);
                     Assert.Equal(Color.Blue, Mgr.CurrentTheme.BackColor);
+                    Select(form, "Water");
+                    using (AnswerMessageForm("Button_Yes"))
+                        Click(form, "Button_DeleteTheme");
                     Click(form, "Button_Cancel");
                 });
                 Assert.Equal(DialogResult.Cancel, result);
@@ -220,6 +223,8 @@ namespace ArmadilloWizard.Tests.GarlaRo
             Assert.Same(Mgr.GetTheme("Fire"), Mgr.CurrentTheme);
             Assert.Equal(Color.Red, Mgr.CurrentTheme.BackColor);
             Assert.True(File.Exists(FileOf("NEW THEME 2")));
+            Assert.NotNull(Mgr.GetTheme("Water"));
+            Assert.True(File.Exists(FileOf("Water")));
             Assert.Null(Mgr.ThemeChanged);
         }
     }
