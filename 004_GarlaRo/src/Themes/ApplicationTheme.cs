@@ -554,8 +554,9 @@ namespace GarlaRo.Themes
             }
 
             // After a rename, the file under the old name is removed. Renaming "Dark" to "Night"
-            // writes Night.aat and then deletes Dark.aat.
-            if (_originalFilename != "" && _originalFilename != FileName && File.Exists(FullPath + _originalFilename))
+            // writes Night.aat and then deletes Dark.aat, unless a listed theme is now named "Dark".
+            if (_originalFilename != "" && _originalFilename != FileName && File.Exists(FullPath + _originalFilename)
+                && ThemeManagerFactory.GetApplicationThemeManager().GetTheme(Path.GetFileNameWithoutExtension(_originalFilename)) == null)
             {
                 File.Delete(FullPath + _originalFilename);
             }

@@ -164,6 +164,7 @@ namespace ArmadilloWizard.Tests.GarlaRo
                     Application.RaiseIdle(EventArgs.Empty);
                     Click(form, "Button_Apply");
                     Assert.True(File.Exists(FileOf("Sea")));
+                    Assert.True(File.Exists(FileOf("Water")));
 
                     Click(form, "BUtton_OK");
                 });
