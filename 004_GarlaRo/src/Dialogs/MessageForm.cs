@@ -185,6 +185,11 @@ namespace GarlaRo.Dialogs
                 Invoke(new EventHandler(timer_Working_Tick), new Object[] { sender, e });
                 return;
             }
+            // A full bar starts again from 0, so the busy indicator keeps moving.
+            if (progressBar_Working.Value >= 100)
+            {
+                progressBar_Working.Value = 0;
+            }
             progressBar_Working.IncrementValue(8);
             progressBar_Working.Refresh();
             Refresh();
