@@ -375,8 +375,8 @@ namespace GarlaRo.Themes
 				linkColor  = (Color)_themeManager.CurrentTheme.LinkColor;
 				linkColor2  = (Color)_themeManager.CurrentTheme.LinkColor;
 			}
-			link.VisitedLinkColor = linkColor;
-			link.LinkColor = linkColor2;
+			link.LinkColor = linkColor;
+			link.VisitedLinkColor = linkColor2;
 		}
 
 		private static void SetupThemeForWinformsControl(ListBox listbox)

@@ -175,7 +175,7 @@ namespace ArmadilloWizard.Tests.GarlaRo
                 Utility.SetupThemeForWinformsControls(form);
                 Assert.Equal(SystemColors.Control, button.Appearance.BackColor);
                 Assert.Equal(SystemColors.Window, readOnlyBox.BackColor);
-                Assert.Equal(Color.Blue, link.VisitedLinkColor);
+                Assert.Equal(Color.Blue, link.LinkColor);
             }
         }
 
