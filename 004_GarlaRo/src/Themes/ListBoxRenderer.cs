@@ -154,6 +154,11 @@ namespace GarlaRo.Themes
                                     selectedForecolorBrush,                    // Font color
                                     e.Bounds,                       // Boarder
                                     StringFormat.GenericDefault);   // Display format
+            // A brush made for this row, here or by a render item, is released once the text is drawn.
+            if (selectedForecolorBrush != Brushes.Black)
+            {
+                selectedForecolorBrush.Dispose();
+            }
             e.DrawFocusRectangle();
         }
     }
