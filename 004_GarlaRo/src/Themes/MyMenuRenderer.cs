@@ -65,6 +65,7 @@ namespace GarlaRo.Themes
             } 
 
             e.Graphics.DrawImage(modifiedImage, e.ImageRectangle.Left, e.ImageRectangle.Top);
+            modifiedImage.Dispose();
         }
 
         /// <summary>
