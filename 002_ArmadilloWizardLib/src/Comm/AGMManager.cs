@@ -475,11 +475,9 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     catch (Exception ex) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert Cut Off Freq PARAM: " + e.Message.ParamValue + ": " + ex.Message, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.INITIALREADY:
-                    agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "0");                    
+                    agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "1");                    
                     break;
                 case PARAMETERS.REQUIRESYNC:
-                    // Here the rule is reversed: only the exact text "1" gives true, and any other
-                    // value gives false.
                     agm.RequireValidGPSToMonitor = (e.Message.ParamValue == "1");
                     break;
                 case PARAMETERS.WATCHMAINTASK:
@@ -633,7 +631,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                     catch (Exception) { ApplicationLogger.Instance.Log(agm.AGMName + ": Failed to convert Cut Off Freq PARAM: " + e.Message.ParamValue, ApplicationLogger.Severity.ERROR); }
                     break;
                 case PARAMETERS.INITIALREADY:
-                    agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "0");
+                    agm.MonitorImmediatelyOnStartup = (e.Message.ParamValue == "1");
                     break;
                 case PARAMETERS.REQUIRESYNC:
                     agm.RequireValidGPSToMonitor = (e.Message.ParamValue == "1");

@@ -101,6 +101,10 @@ namespace ArmadilloWizard.Tests.Comm
                 Assert.Equal(12.5f, agm.CutOffFrequency);
                 Assert.True(mgr.SendCommand(agm, new GetDefault(PARAMETERS.AUTOMONDLY).Sentence));
                 Assert.Equal(300, agm.AutoMonitorDelay);
+                Assert.True(mgr.SendCommand(agm, new SetParam(PARAMETERS.INITIALREADY, "1").Sentence));
+                Assert.True(agm.MonitorImmediatelyOnStartup);
+                Assert.True(mgr.SendCommand(agm, new SetDefault(PARAMETERS.INITIALREADY, "1").Sentence));
+                Assert.True(agm.MonitorImmediatelyOnStartup);
             }
             finally { mgr.Dispose(); }
         }
