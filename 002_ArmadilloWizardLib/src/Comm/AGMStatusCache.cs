@@ -203,6 +203,8 @@ namespace ArmadilloWizardLib.Comm
 			catch (Exception e)
 			{
 				ApplicationLogger.Instance.Log("Failed to update AGM status for [" + agm_and_notes.AGM.AGMName + "]: " + e.Message, ApplicationLogger.Severity.Warning);
+				// Cached as when offline, so a refused or failed report is not lost.
+				WriteToCache(agm_and_notes, agm_and_notes.CacheFileLocation);
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using ArmadilloWizardLib;
 using ArmadilloWizardLib.Comm;
@@ -74,6 +75,25 @@ namespace ArmadilloWizard.Tests.Comm
             {
                 Environment.SetEnvironmentVariable("LiveViewerStatusFile", null);
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void StatusTheServiceRefusesGoesToTheCache()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "AGMStatusCache-" + Guid.NewGuid().ToString("N") + ".txt");
+            Environment.SetEnvironmentVariable("LiveViewerStatusFile", Path.Combine(file, "missing", "status.txt"));
+            try
+            {
+                StatusCache.Report(_Entry(file));
+                for (int i = 0; i < 50 && AGMStatusCache.GetAGMStatusCacheEntries(file).Count == 0; i++)
+                    Thread.Sleep(100);
+                Assert.StartsWith("HM-0001,", AGMStatusCache.GetAGMStatusCacheEntries(file).Single());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("LiveViewerStatusFile", null);
+                AGMStatusCache.DeleteAGMStatusCache(file);
             }
         }
 
