@@ -348,9 +348,9 @@ namespace ArmadilloWizardLib.Comm
 				}
 				catch (Exception e)
 				{
-					// A failed parse leaves the fields partly set instead of throwing.
+					// Thrown on after logging, so the caller learns that the entry is bad.
 					ApplicationLogger.Instance.Log("Failed to parse AGM Cache Entry [" + s + "]:", e);
-					return;
+					throw;
 				}
 			}
 			#endregion
