@@ -162,13 +162,10 @@ namespace ArmadilloWizardLib.Comm
         {
             try
             {
-                // Close is skipped when not connected, but the end times are stamped either way.
-                // A closed TcpClient cannot connect again, so a fresh one takes its place.
-                if (_tcp.Connected)
-                {
-                    _tcp.Close();
-                    _tcp = new TcpClient();
-                }
+                // A used TcpClient cannot connect again, even once its connection dropped, so it
+                // is closed and a fresh one takes its place; the end times are stamped either way.
+                _tcp.Close();
+                _tcp = new TcpClient();
                 SendingEnds = DateTime.Now;
                 ReadingEnds = DateTime.Now;
             }

@@ -242,7 +242,7 @@ namespace ArmadilloWizard.Tests.Comm
         }
 
         [Fact]
-        public void ConnectionClosedByTheUnitIsReported()
+        public void ConnectionClosedByTheUnitIsReportedAndThePortConnectsAgain()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -254,6 +254,12 @@ namespace ArmadilloWizard.Tests.Comm
                 port.BeginRead();
                 listener.AcceptTcpClient().Close();
                 Assert.True(error.WaitOne(WAIT));
+
+                // Sends to the closed connection fail; after Disconnect the port connects afresh.
+                Assert.ThrowsAny<Exception>(() => { for (int i = 0; i < 50; i++) { port.Send("x"); Thread.Sleep(100); } });
+                port.Disconnect();
+                port.BeginRead();
+                Assert.True(port.IsConnected);
             }
             finally { listener.Stop(); }
         }
