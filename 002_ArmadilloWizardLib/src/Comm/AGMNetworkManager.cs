@@ -114,8 +114,8 @@ namespace ArmadilloWizardLib.Comm
 			try
 			{
 				NetworkAGMInfo ragm = (NetworkAGMInfo) agm;
-				// Stream-off command and unwiring only run for connected ports; a disconnected
-				// unit keeps its handlers.
+				// The stream-off command only goes to connected ports; a unit whose connection
+				// dropped is still disconnected and unwired.
 				if (ragm.networkPort.IsConnected)
 				{
 					// Streaming is turned off before disconnecting so the unit goes back to normal
@@ -124,13 +124,13 @@ namespace ArmadilloWizardLib.Comm
 					// send does not wait for it.
 					SetStream sscmd = new SetStream(SetStream.STREAM_TYPE.STREAM_AGM_DATA, false);
 					SendCommand(ragm, sscmd.Sentence, false);
-
-					ragm.networkPort.Disconnect();
-
-					// unwire the events
-					ragm.DataReceived -= new NetworkAGMInfo.DataHandler(remoteAGM_DataReceived);
-					ragm.ErrorOccurred -= new NetworkAGMInfo.MessageHandler(remoteAGM_ErrorOccurred);
 				}
+
+				ragm.networkPort.Disconnect();
+
+				// unwire the events
+				ragm.DataReceived -= new NetworkAGMInfo.DataHandler(remoteAGM_DataReceived);
+				ragm.ErrorOccurred -= new NetworkAGMInfo.MessageHandler(remoteAGM_ErrorOccurred);
 			}
 			catch (Exception e)
 			{
