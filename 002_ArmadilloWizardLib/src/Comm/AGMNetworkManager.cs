@@ -143,8 +143,8 @@ namespace ArmadilloWizardLib.Comm
 		{
 			base.Refresh();
 
-			// Copied first because OnAGMLost handlers may remove items from AGMList while it is
-			// being walked.
+			// Copied first because RemoveAGM takes each unit out of AGMList while it is being
+			// walked; discovery then adds the units found again.
 			List<AGMInfo> lsaved = new List<AGMInfo>();
 			foreach (AGMInfo ainfo in AGMList)
 			{
@@ -153,7 +153,7 @@ namespace ArmadilloWizardLib.Comm
 
 			foreach (AGMInfo agm in lsaved)
 			{
-				OnAGMLost(this, agm);
+				RemoveAGM((NetworkAGMInfo) agm);
 			}
 
 			return StartAGMDiscovery();

@@ -211,6 +211,8 @@ namespace ArmadilloWizard.Tests.Comm
                 Assert.True(done.WaitOne(WAIT));
                 Assert.Equal(new[] { "HM-0001", "HM-0002" }, lost.OrderBy(n => n));
                 Assert.Equal(new[] { "HM-0001", "HM-0002" }, found.OrderBy(n => n));
+                Assert.Equal(2, mgr.AGMList.Count);
+                Assert.False(agm.networkPort.IsConnected);
             }
             finally { mgr.Dispose(); }
         }
