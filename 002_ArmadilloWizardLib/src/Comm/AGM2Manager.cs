@@ -84,9 +84,9 @@ namespace ArmadilloWizardLib.Comm
 		#region AGM2Manager Members
 		public void ConnectToAGM(AGM2Info agm)
 		{
-			// Only units not already in AGMs get opened and wired, so a listed unit is never
-			// subscribed twice.
-			if (!AGMs.Contains(agm))
+			// Only units not already connected get opened and wired, listed in AGMs or not, so a
+			// unit is never subscribed twice.
+			if (!_connectedAGMs.Contains(agm))
 			{
 				agm.OpenPort();
 				// OpenPort's return value is not used; IsOpen is what decides success.
@@ -94,13 +94,14 @@ namespace ArmadilloWizardLib.Comm
 				agm.OnDataPacket += new AGM2DataPacketReceivedHandler(DataPacketReceived);
 				agm.OnDataReceived += new AGM2DataHandler(DataReceived);
 				agm.OnDataSent += new AGM2DataHandler(DataSent);
+				_connectedAGMs.Add(agm);
 			}
 		}
 
 		public void DisconnectFromAGM(AGM2Info agm)
 		{
-			// Unwiring runs only for units in AGMs, the opposite test from ConnectToAGM.
-			if (AGMs.Contains(agm))
+			// Unwiring runs only for units that ConnectToAGM connected.
+			if (_connectedAGMs.Remove(agm))
 			{
 				agm.OnDataPacket -= new AGM2DataPacketReceivedHandler(DataPacketReceived);
 				agm.OnDataReceived -= new AGM2DataHandler(DataReceived);
@@ -128,6 +129,7 @@ namespace ArmadilloWizardLib.Comm
 
 		public List<AGM2Info> SelectedAGMs = new List<AGM2Info>();
 		public List<AGM2Info> AGMs = new List<AGM2Info>();
+		List<AGM2Info> _connectedAGMs = new List<AGM2Info>();
 
 		
 		#endregion
