@@ -40,7 +40,7 @@ namespace ArmadilloWizardLib.Comm
         /// <summary>
         /// The stop bits setting used for the port.
         /// </summary>
-        public const StopBits STOP_BITS = StopBits.None;
+        public const StopBits STOP_BITS = StopBits.One;
 
         /// <summary>
         /// The size of the packet data that gets sent.
