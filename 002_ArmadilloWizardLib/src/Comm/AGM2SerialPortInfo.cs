@@ -381,8 +381,8 @@ namespace ArmadilloWizardLib.Comm
         #endregion
 
         /// <summary>
-        /// Requires exactly 22 bytes. With 9 channels, the ninth sample is read from bytes 20..21,
-        /// which are the CRC bytes.
+        /// Requires exactly 22 bytes. Only 8 channels are read, because 9 two-byte channels would
+        /// run into the CRC bytes at 20..21.
         /// </summary>
         private DataPacket _ConvertToDataPacket(byte[] bufData)
         {
@@ -397,7 +397,7 @@ namespace ArmadilloWizardLib.Comm
             DataPacket p = new DataPacket();
             p.Time = timestamp;
             int ptr = 4;
-            for (int i = 0; i < HMPACKET_NUMCHANNELS; i++)
+            for (int i = 0; i < HMPACKET_NUMCHANNELS - 1; i++)
             {
                 ushort sample = BitConverter.ToUInt16(bufData, ptr);
                 p.Channels.Add(new DataPoint("Channel " + (i + 1).ToString(), sample));
