@@ -175,14 +175,14 @@ namespace ArmadilloWizardLib.Comm
             // or starting the threads returns false.
             if (_port == null) throw new Exception("Cannot open port. Port is not set up.");
 
-            if (!_port.IsOpen)
+            if (!_port.IsOpen || _readThread == null)
             {
                 try
                 {
-                    _port.Open();
+                    if (!_port.IsOpen) _port.Open();
                     _AttachEvents();
-                    // Starts the read and process threads only when the port was closed, so
-                    // calling this twice does not start a second pair of threads.
+                    // Starts the read and process threads when the port was closed or was handed
+                    // in open with none running, so calling this twice does not start a second pair.
                     _StartReading();
                 }
                 catch (Exception ex)
@@ -207,10 +207,10 @@ namespace ArmadilloWizardLib.Comm
             if (_port.IsOpen)
             {
                 // Closing the port first lets the read thread's blocked or pending port calls end,
-                // then the threads are stopped.
+                // then the threads are stopped, if OpenPort started them.
                 _port.Close();
                 _DetachEvents();
-                _StopReading();
+                if (_readThread != null) _StopReading();
             }
         }
 
