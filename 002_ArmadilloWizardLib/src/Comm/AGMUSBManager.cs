@@ -50,13 +50,17 @@ namespace ArmadilloWizardLib.Comm
 
         /// <summary>
         /// Matches by reference, so a SerialPort replaced in the map no longer finds its device.
-        /// Returns null when there is no match.
+        /// Returns null when there is no match. Runs on the serial worker thread, so the map is
+        /// locked against the refresh thread's changes.
         /// </summary>
         protected USBAGMInfo _GetUSBAGM(SerialPort port)
         {
-            foreach (KeyValuePair<USBAGMInfo, SerialPort> p in agmPorts)
+            lock (agmPorts)
             {
-                if (p.Value == port) return p.Key;
+                foreach (KeyValuePair<USBAGMInfo, SerialPort> p in agmPorts)
+                {
+                    if (p.Value == port) return p.Key;
+                }
             }
             return null;
         }
@@ -84,7 +88,7 @@ namespace ArmadilloWizardLib.Comm
             OpenPort(info);
            
             // The indexer overwrites an existing entry instead of throwing on a duplicate device.
-            agmPorts[info] = info.serialPort;
+            lock (agmPorts) agmPorts[info] = info.serialPort;
 
             OnAGMDetected(this, info);
         }
@@ -98,7 +102,7 @@ namespace ArmadilloWizardLib.Comm
             if (info == null) return;
 
             ClosePort(info);
-            agmPorts.Remove(info);
+            lock (agmPorts) agmPorts.Remove(info);
             RemoveAGMFromCache(info);
             OnAGMLost(this, info);
         }
@@ -349,7 +353,7 @@ namespace ArmadilloWizardLib.Comm
             {
                 serialPort = new SerialPort(port);
                 pPort = new USBAGMInfo(serialPort);
-                agmPorts[pPort] = serialPort;
+                lock (agmPorts) agmPorts[pPort] = serialPort;
 
                 this.AddAGMToCache(pPort);
 				
