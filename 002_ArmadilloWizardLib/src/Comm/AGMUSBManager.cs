@@ -239,6 +239,8 @@ namespace ArmadilloWizardLib.Comm
         protected void _Refresh(object o)
         {
             ApplicationLogger.Instance.Log("Refreshing USB COM Ports...", ApplicationLogger.Severity.DEBUG);
+            // Closed here and not on ClosePort's threads, so the scan below can open them again.
+            foreach (USBAGMInfo agm in new List<USBAGMInfo>(agmPorts.Keys)) _ClosePortThread(agm);
             RemoveAllDetectedAGMs();
             _AutoDetectAGM();
              
