@@ -346,7 +346,7 @@ namespace ArmadilloWizardLib.Comm
                         // so an earlier reply cannot pass the check.
                         p.Value.Close();
                     }
-                    this.agmPorts[pPort] = new SerialPort(port);
+                    lock (agmPorts) this.agmPorts[pPort] = pPort.serialPort = new SerialPort(port);
                     pPort.Mode = "";
                     break;
                 }
