@@ -372,10 +372,15 @@ namespace ArmadilloWizardLib.Wizard_Pages
         /// <summary>
         /// Adds a tracked unit only if it is not listed yet and passes the filter when the filter
         /// is on; listed or unknown units are left as they are. Invoke is used because
-        /// AGMInfoChanged may be raised off the UI thread.
+        /// AGMInfoChanged may be raised off the UI thread, while the UI thread changes _agms.
         /// </summary>
         public void RefreshAGM(AGMInfo agm)
         {
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new AGMInvoke(RefreshAGM), agm);
+                return;
+            }
             foreach (AGMInfo a in _agms)
             {
                 if (a == agm)

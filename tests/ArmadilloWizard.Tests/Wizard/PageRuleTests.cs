@@ -102,6 +102,56 @@ namespace ArmadilloWizard.Tests.Wizard
             });
         }
 
+        [Fact]
+        public void AGMList_TakesUnitChangesFromOtherThreads_WhileUnitsComeAndGo()
+        {
+            WizardHost.Run(delegate()
+            {
+                Panel_ChooseAGMs pane = _ListOf();
+                using (Form form = new Form())
+                {
+                    form.Controls.Add(pane);
+                    form.Show();
+                    // Hidden by the filter, the units are only tracked; the changed one is the last.
+                    pane.CheckBox_FilterAGMs.Checked = true;
+                    AGMInfo changed = null;
+                    for (int i = 0; i < 2000; i++)
+                    {
+                        changed = new AGMInfo();
+                        changed.AGMName = "HM-" + i;
+                        pane.AddAGMToListBox(changed);
+                    }
+                    Exception error = null;
+                    bool done = false;
+                    System.Threading.Thread unit = new System.Threading.Thread(delegate()
+                    {
+                        try
+                        {
+                            while (!done)
+                                changed.JobName = "Job";
+                        }
+                        catch (Exception e)
+                        {
+                            error = e;
+                        }
+                    });
+                    unit.Start();
+                    AGMInfo other = new AGMInfo();
+                    other.AGMName = "HM-X";
+                    for (int i = 0; i < 1000 && error == null; i++)
+                    {
+                        pane.AddAGMToListBox(other);
+                        pane.RemoveAGMFromListBox(other);
+                        Application.DoEvents();
+                    }
+                    done = true;
+                    while (unit.IsAlive)
+                        Application.DoEvents();
+                    Assert.Null(error);
+                }
+            });
+        }
+
         [Theory]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 2, 17, 300, true)]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 0, 13, 300, true)]
