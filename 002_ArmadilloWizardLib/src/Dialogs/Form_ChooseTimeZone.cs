@@ -28,7 +28,7 @@ namespace ArmadilloWizardLib.Dialogs
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label label2;
         /// <summary>
-        /// Minutes move in steps of 15 within -45..45. Hours range from -12 to 13.
+        /// Minutes move in steps of 15 within -45..45. Hours range from -12 to 14.
         /// </summary>
         private System.Windows.Forms.NumericUpDown UpDown_Min;
         private System.Windows.Forms.NumericUpDown UpDown_Hours;
@@ -269,7 +269,7 @@ namespace ArmadilloWizardLib.Dialogs
             // 
             this.UpDown_Hours.Location = new System.Drawing.Point(82, 18);
             this.UpDown_Hours.Maximum = new decimal(new int[] {
-            13,
+            14,
             0,
             0,
             0});

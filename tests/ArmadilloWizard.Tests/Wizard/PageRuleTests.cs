@@ -152,6 +152,25 @@ namespace ArmadilloWizard.Tests.Wizard
             });
         }
 
+        [Fact]
+        public void TimeZoneDialog_ShowsAZoneFourteenHoursAhead()
+        {
+            WizardHost.Run(delegate()
+            {
+                MichaelBrumm.Win32.Win32TimeZone zone = null;
+                foreach (MichaelBrumm.Win32.Win32TimeZone tz in global::GarlaRo.RegistryTimeZones.GetTimeZones())
+                    if (tz.GetUtcOffset(DateTime.Now) == TimeSpan.FromHours(14))
+                        zone = tz;
+                Assert.NotNull(zone);
+                using (Form_ChooseTimeZone dlg = new Form_ChooseTimeZone())
+                {
+                    dlg.SelectedTimeZone = zone;
+                    Assert.Equal(14m, WizardHost.Field<NumericUpDown>(dlg, "UpDown_Hours").Value);
+                    Assert.Equal(zone.ToString(), WizardHost.Field<ListBox>(dlg, "ListBox_TimeZone").SelectedItem.ToString());
+                }
+            });
+        }
+
         [Theory]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 2, 17, 300, true)]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 0, 13, 300, true)]
