@@ -44,11 +44,11 @@ namespace ArmadilloWizardLib.Wizard_Pages
             // kept as JobNumbers.
             foreach (JobNumber j in list)
                 comboBox_JobNumber.Items.Add(j);
-            // Set the selected option.
-            if (old == null)
-                comboBox_JobNumber.SelectedIndex = comboBox_JobNumber.Items.Count > 0 ? 0 : -1;
-            else
+            // Set the selected option; with the old one gone, the first job is chosen.
+            if (old != null)
                 comboBox_JobNumber.SelectedItem = old;
+            if (comboBox_JobNumber.SelectedIndex < 0)
+                comboBox_JobNumber.SelectedIndex = comboBox_JobNumber.Items.Count > 0 ? 0 : -1;
         }
 
         public JobNumber SelectedJob

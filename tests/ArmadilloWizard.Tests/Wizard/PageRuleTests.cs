@@ -7,6 +7,7 @@ using Xunit;
 using Infragistics.Win.UltraWinTree;
 
 using ArmadilloWizardLib.Comm;
+using ArmadilloWizardLib.Data;
 using ArmadilloWizardLib.Dialogs;
 using ArmadilloWizardLib.Wizard_Pages;
 
@@ -168,6 +169,20 @@ namespace ArmadilloWizard.Tests.Wizard
                     Assert.Equal(14m, WizardHost.Field<NumericUpDown>(dlg, "UpDown_Hours").Value);
                     Assert.Equal(zone.ToString(), WizardHost.Field<ListBox>(dlg, "ListBox_TimeZone").SelectedItem.ToString());
                 }
+            });
+        }
+
+        [Fact]
+        public void JobPage_FallsBackToTheFirstJob_WhenTheChosenOneIsGone()
+        {
+            WizardHost.Run(delegate()
+            {
+                Panel_ChooseJobNumber pane = new Panel_ChooseJobNumber();
+                pane.JobNumbers = new List<JobNumber> { new JobNumber { Number = "MT1", JobCustomer = "Ann" }, new JobNumber { Number = "MT2", JobCustomer = "Bob" } };
+                pane.SelectedJob = pane.JobNumbers[1];
+                pane.JobNumbers = new List<JobNumber> { new JobNumber { Number = "MT3", JobCustomer = "Cy" } };
+                Assert.Equal("MT3", pane.SelectedJob.Number);
+                Assert.Equal("Cy", WizardHost.Field<Label>(pane, "label_CustomerName").Text);
             });
         }
 
