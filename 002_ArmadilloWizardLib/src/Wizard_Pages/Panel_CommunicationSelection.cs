@@ -60,8 +60,8 @@ namespace ArmadilloWizardLib.Wizard_Pages
                     case CommunicationMethod.USB:
                         useUSB = true;
                         break;
-                    // RadioButton_Remote is hidden by default, so this can select a method the
-                    // user cannot see.
+                    // RadioButton_Remote is hidden unless the user is a super user, so this can
+                    // select a method the user cannot see.
                     case CommunicationMethod.Remote:
                         useRemote = true;
                         break;
@@ -78,8 +78,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         }
 
         /// <summary>
-        /// Shares the checkbox with IsAuthenticatedSuperUser; whichever of the two is set last
-        /// decides its visibility.
+        /// Authenticated users see the "Show AGM Messages" box.
         /// </summary>
         public bool IsAuthenticatedUser
         {
@@ -93,7 +92,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         {
             set
             {
-                CheckBox_ShowAGMMessages.Visible = value;
+                RadioButton_Remote.Visible = value;
             }
         }
 

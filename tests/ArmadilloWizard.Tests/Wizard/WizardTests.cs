@@ -84,6 +84,28 @@ namespace ArmadilloWizard.Tests.Wizard
         }
 
         [Fact]
+        public void CommunicationPane_ShowsMessagesToUsers_AndRemoteToSuperUsers()
+        {
+            WizardHost.Run(delegate()
+            {
+                using (AGMBatchForm form = new AGMBatchForm())
+                {
+                    GetAGMSummaryController ctl = new GetAGMSummaryController(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, Method.USB, "Tests", CacheFile);
+                    form.WizardController = ctl;
+                    form.Show();
+                    Panel_CommunicationSelection pane = WizardHost.Field<Panel_CommunicationSelection>(ctl, "pane_CommSelection");
+                    ctl.IsAuthenticatedUser = true;
+                    ctl.IsAuthenticatedSuperUser = false;
+                    Assert.True(WizardHost.Field<CheckBox>(pane, "CheckBox_ShowAGMMessages").Visible);
+                    Assert.False(WizardHost.Field<RadioButton>(pane, "RadioButton_Remote").Visible);
+                    ctl.IsAuthenticatedSuperUser = true;
+                    Assert.True(WizardHost.Field<RadioButton>(pane, "RadioButton_Remote").Visible);
+                    WizardHost.Click(form, "Button_Cancel");
+                }
+            });
+        }
+
+        [Fact]
         public void Detection_OverUSB_SearchesOnRefresh()
         {
             WizardHost.Run(delegate()
