@@ -163,10 +163,13 @@ namespace ArmadilloWizardLib.Wizard_Pages
         {
             foreach (RadioButton btn in _RadioButtons)
             {
+                // Checking a button that was unchecked runs btn_CheckedChanged, which comes back
+                // here and raises OnSelection, so only an already checked button raises it here.
+                bool wasChecked = btn.Checked;
                 btn.Checked = (btn.Text == _SelectedChoice);
                 if (btn.Checked)
                 {
-                    if (this.OnSelection != null)
+                    if (wasChecked && this.OnSelection != null)
                     {
                         this.OnSelection(_SelectedChoice);
                     }

@@ -186,6 +186,20 @@ namespace ArmadilloWizard.Tests.Wizard
             });
         }
 
+        [Fact]
+        public void ChoicePage_ReportsEachSelectionOnce()
+        {
+            WizardHost.Run(delegate()
+            {
+                Panel_Choice pane = new Panel_Choice();
+                List<string> seen = new List<string>();
+                pane.OnSelection += delegate(string s) { seen.Add(s); };
+                pane.Choices = new List<string> { "A", "B", "C" };
+                pane.SelectedChoice = "C";
+                Assert.Equal(new[] { "A", "C" }, seen.ToArray());
+            });
+        }
+
         [Theory]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 2, 17, 300, true)]
         [InlineData(LEDPanel_AGMState.AGMState.Monitoring, 0, 13, 300, true)]
