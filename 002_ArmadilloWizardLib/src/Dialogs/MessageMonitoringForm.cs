@@ -285,7 +285,7 @@ namespace ArmadilloWizardLib.Dialogs
 
         private void _agmManager_FileTransferStatusReceived(AGMInfo agm, string status)
         {
-            if (_pausedMessages)
+            if (_pausedData)
                 return;
 
             try
