@@ -62,6 +62,9 @@ namespace ArmadilloWizardLib.Wizard_Pages
         {
             if (_currentAGMTime_UTC > DateTime.MinValue)
             {
+                // The old maximum is lifted first; a unit time more than 30 days past the old one
+                // would otherwise be a minimum above it, which the picker rejects.
+                dateTimePicker_WakeUpTime.MaxDate = DateTimePicker.MaximumDateTime;
                 dateTimePicker_WakeUpTime.MinDate = _currentAGMTime_UTC;
                 dateTimePicker_WakeUpTime.MaxDate = _currentAGMTime_UTC.AddDays(MAX_HIBERNATE_DAYS);
             }
@@ -141,7 +144,8 @@ namespace ArmadilloWizardLib.Wizard_Pages
 
                 }
                 _programmatic_change = false;
-                dateTimePicker_WakeUpTime.Enabled = true;
+                // A ticked "Clear Wake Up Alarm" keeps the picker locked.
+                dateTimePicker_WakeUpTime.Enabled = !checkBox_ClearAlarm.Checked;
             }
             
         }

@@ -55,6 +55,26 @@ namespace ArmadilloWizard.Tests.Wizard
         }
 
         [Fact]
+        public void TimePane_FollowsAUnitTimeMonthsAhead_AndStaysLockedWhileClearing()
+        {
+            WizardHost.Run(delegate()
+            {
+                Panel_ChooseWakeUpTimeWithOffset pane = new Panel_ChooseWakeUpTimeWithOffset();
+                DateTimePicker picker = WizardHost.Field<DateTimePicker>(pane, "dateTimePicker_WakeUpTime");
+                DateTime unit = DateTime.Today.AddDays(40);
+
+                pane.CurrentAGMTime = unit;
+                Assert.Equal(unit, picker.MinDate);
+                Assert.Equal(unit, pane.WakeUpDate);
+
+                // A new offset or unit time does not unlock the picker while clearing.
+                pane.ClearWakeUpAlarm = true;
+                pane.OffsetHours = 2;
+                Assert.False(picker.Enabled);
+            });
+        }
+
+        [Fact]
         public void AGMList_KeepsTheFirstSelectionsUpToTheLimit()
         {
             WizardHost.Run(delegate()
