@@ -13,7 +13,7 @@ namespace ArmadilloWizardLib.Dialogs
   public partial class Panel_AGMInfo : UserControl
   {
     /// <summary>
-    /// Used with Invoke to re-run _UpdateValues on the GUI thread.
+    /// Used with Invoke to re-run _UpdateValues and _UpdateNodeHighlights on the GUI thread.
     /// </summary>
     public delegate void EmptyInvoke();
     public delegate void InfoPanelEvent(Panel_AGMInfo infoPanel);
@@ -277,7 +277,7 @@ namespace ArmadilloWizardLib.Dialogs
 
     /// <summary>
     /// This is the AGMInfoChanged handler and may be raised off the GUI thread. _UpdateValues
-    /// marshals itself to the GUI thread; _UpdateNodeHighlights runs on the calling thread.
+    /// and _UpdateNodeHighlights marshal themselves to the GUI thread.
     /// </summary>
     public void OnAGMInfoChanged(object sender)
     {
@@ -520,8 +520,8 @@ namespace ArmadilloWizardLib.Dialogs
           }
           else
           {
-            // Adjust wake up time by local time offset
-            DateTime wakeUpTime = this.AGM.WakeUpTime.AddHours(this.AGM.TimeOffset); 
+            // Adjust wake up time by local time offset; an unknown offset leaves it unadjusted.
+            DateTime wakeUpTime = (this.AGM.TimeOffset == double.MinValue ? this.AGM.WakeUpTime : this.AGM.WakeUpTime.AddHours(this.AGM.TimeOffset)); 
             this._nodeWakeUpAlarmTime.Text = "Wake Up Time: " + wakeUpTime.ToString("MMM dd, yyyy - HH:mm:ss");
           }
         }
@@ -593,6 +593,13 @@ namespace ArmadilloWizardLib.Dialogs
     protected void _UpdateNodeHighlights()
     {
       bool diskSpaceLow = false;
+
+      // Ensure this operation is performed on the GUI thread
+      if (this.InvokeRequired)
+      {
+        this.Invoke(new EmptyInvoke(this._UpdateNodeHighlights));
+        return;
+      }
 
       if(_agm == null)
       {

@@ -258,6 +258,22 @@ namespace ArmadilloWizard.Tests.Wizard
         }
 
         [Fact]
+        public void InfoPanel_ShowsTheWakeUpTimeAndGains_WithTheOffsetUnknown()
+        {
+            WizardHost.Run(delegate()
+            {
+                AGMInfo agm = new AGMInfo();
+                agm.AGMName = "HM-0001";
+                agm.WakeUpAlarmSet = true;
+                agm.WakeUpTime = new DateTime(2030, 1, 2, 3, 4, 5);
+                Panel_AGMInfo panel = new Panel_AGMInfo(true);
+                panel.AGM = agm;
+                Assert.Equal("Wake Up Time: " + agm.WakeUpTime.ToString("MMM dd, yyyy - HH:mm:ss"), WizardHost.Field<UltraTreeNode>(panel, "_nodeWakeUpAlarmTime").Text);
+                Assert.Equal("Geophone (Internal) Gain: " + agm.GeoIntGain, WizardHost.Field<UltraTreeNode>(panel, "_nodeGeoIGain").Text);
+            });
+        }
+
+        [Fact]
         public void ProgressPane_KeepsOneProgressLinePerAGM()
         {
             WizardHost.Run(delegate()
