@@ -345,6 +345,10 @@ namespace ArmadilloWizardLib.Wizard_Controllers
 
                         pane_Progress.UpdateAGMStatusWithPercentage(agm, "Clear Wake Up Alarm Sent", stepCounter / numSteps);
                     }
+                    else
+                    {
+                        throw new Exception("Failed to send Clear Wake Up command");
+                    }
                     pane_Progress.AddAGMStatus(agm, "Done Clearing Wake Up Alarms");
                 }
                 else

@@ -190,6 +190,43 @@ namespace ArmadilloWizard.Tests.Wizard
             }
         }
 
+        [Fact]
+        public void Hibernate_ReadsTheTimeAgainAfterPrev_AndReportsAClearThatCouldNotBeSent()
+        {
+            using (AGMDeviceFixture device = AGMDeviceFixture.Start("HM-0001", "HM-0002"))
+            {
+                device.SetEnvironment();
+                WizardHost.Run(delegate()
+                {
+                    using (AGMBatchForm form = new AGMBatchForm())
+                    {
+                        HibernateAGMsController ctl = new HibernateAGMsController(form.Panel_WizardPage, new SoundPlayer(), Size.Empty, Point.Empty, null, Method.Remote, "Tests", CacheFile);
+                        _StartAndSelect(form, ctl, "HM-0001");
+                        AGMInfo agm = ctl.AGMManager.SelectedAGMs[0];
+
+                        // Back to the list once the time is read, and on again: Next comes on again.
+                        WizardHost.Click(form, "Button_Next");
+                        WizardHost.WaitFor(delegate() { return ctl.NextEnabled; }, "the unit's time");
+                        WizardHost.Click(form, "Button_Prev");
+                        WizardHost.Click(form, "Button_Next");
+                        WizardHost.WaitFor(delegate() { return ctl.NextEnabled; }, "the unit's time again");
+
+                        // The unit goes away before the alarm is cleared.
+                        WizardHost.Field<Panel_ChooseWakeUpTimeWithOffset>(ctl, "pane_ChooseTime").ClearWakeUpAlarm = true;
+                        device.Dispose();
+                        ctl.AGMManager.ClosePort(agm);
+                        WizardHost.Click(form, "Button_Next");
+
+                        ListBox status = WizardHost.Field<ListBox>(WizardHost.Field<Panel_Progress>(ctl, "pane_Progress"), "ListBox_Status");
+                        string[] lines = status.Items.Cast<object>().Select(i => i.ToString()).ToArray();
+                        Assert.Contains("HM-0001: Failed to set hibernate time: Failed to send Clear Wake Up command", lines);
+                        Assert.DoesNotContain("HM-0001: Done Clearing Wake Up Alarms", lines);
+                        form.Close();
+                    }
+                });
+            }
+        }
+
         [Theory]
         [InlineData(Method.Remote)]
         [InlineData(Method.Bluetooth)]
