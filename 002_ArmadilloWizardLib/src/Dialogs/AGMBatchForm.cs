@@ -101,7 +101,7 @@ namespace ArmadilloWizardLib.Dialogs
         /// <summary>
         /// If the same controller is assigned again, the wizard restarts with Stop then Start and
         /// no events are rewired. If a different one is assigned, the old one is stopped and its
-        /// WizardDone detached, then the new one is wired and started. Assigning null stops the old
+        /// events detached, then the new one is wired and started. Assigning null stops the old
         /// controller and starts nothing.
         /// </summary>
         private void _SetController(AGMController newController)
@@ -117,6 +117,11 @@ namespace ArmadilloWizardLib.Dialogs
                 if (wizardController != null) {
                     wizardController.StopWizard();
                     wizardController.WizardDone              -= new WizardNavigationController.WizardDoneHandler(WizardDone);
+                    wizardController.UpdateNext              -= new WizardNavigationController.UpdateNextHandler(OnUpdateNext);
+                    wizardController.UpdateNextText          -= new WizardNavigationController.UpdateStringHandler(OnUpdateNextText);
+                    wizardController.UpdatePrev              -= new WizardNavigationController.UpdatePrevHandler(OnUpdatePrev);
+                    wizardController.UpdateCancel            -= new WizardNavigationController.UpdateCancelHandler(OnUpdateCancel);
+                    wizardController.UpdateRefresh           -= new WizardNavigationController.UpdateRefreshHandler(OnUpdateRefresh);
                 }
 
                 wizardController = newController;
@@ -155,6 +160,10 @@ namespace ArmadilloWizardLib.Dialogs
                     wizardController2.StopWizard();
                     wizardController2.WizardDone -= new WizardNavigationController.WizardDoneHandler(WizardDone);
                     wizardController2.RequestFormClose -= new WizardNavigationController.RequestEventHandler(OnRequestFormClose);
+                    wizardController2.UpdateNext -= new WizardNavigationController.UpdateNextHandler(OnUpdateNext);
+                    wizardController2.UpdatePrev -= new WizardNavigationController.UpdatePrevHandler(OnUpdatePrev);
+                    wizardController2.UpdateCancel -= new WizardNavigationController.UpdateCancelHandler(OnUpdateCancel);
+                    wizardController2.UpdateRefresh -= new WizardNavigationController.UpdateRefreshHandler(OnUpdateRefresh);
                 }
 
                 wizardController2 = newController;

@@ -106,6 +106,8 @@ namespace ArmadilloWizardLib.Dialogs
 			_ChangeImage(State_Levelling, Resources.bullet_ball_edge);
 			_ChangeImage(State_Monitoring, Resources.bullet_ball_edge);
 			_ChangeImage(State_Triggering, Resources.bullet_ball_edge);
+			// Charging borrows the Syncing light's tooltip; every other state gives it back.
+			toolTip_LEDPanel.SetToolTip(State_Syncing, AGMState.Syncing.ToString());
 
 			// Unknown and Ready leave the timer off. Ready sets a target but adds no frames, so
 			// ticks would do nothing.
