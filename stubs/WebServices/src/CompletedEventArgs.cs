@@ -1,5 +1,5 @@
 // Stand-in for the completion arguments of the com.belnetix web-service proxies' asynchronous calls, named by
-// the *CompletedEventHandler delegates in ArmadilloWizardLib/src/com/belnetix/services. No caller reads a result.
+// the *CompletedEventHandler delegates in ArmadilloWizardLib/src/ArmadilloWizardLib/com/belnetix/services. No caller reads a result.
 using System;
 using System.ComponentModel;
 
