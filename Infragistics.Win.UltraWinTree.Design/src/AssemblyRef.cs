@@ -7,10 +7,10 @@ internal class AssemblyRef
 {
     public	const	string		BaseResourceName        = "Infragistics.Win.UltraWinTree.Design.strings";
 
-	private	const	string		AssemblyPrefix          = "Pelvalio";
+	private	const	string		AssemblyPrefix          = "Infragistics";
 
     /// <summary>
-    /// Concatenated at compile time into "Pelvalio.Win.UltraWinTree.v6.1.Design"; the prefix and
+    /// Concatenated at compile time into "Infragistics.Win.UltraWinTree.v6.1.Design"; the prefix and
     /// segments must stay constants for this to remain a constant.
     /// </summary>
     internal const string AssemblyName = AssemblyPrefix + ".Win.UltraWinTree" + ".v6.1" + ".Design";
