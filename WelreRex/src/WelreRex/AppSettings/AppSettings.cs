@@ -201,8 +201,7 @@ namespace WelreRex.AppSettings
 
         private bool _SupportsType(object o)
         {
-            Type oType = o.GetType();
-            return this._SupportsType(oType.FullName);
+            return this._SupportsType(o.GetType().FullName);
         }
 
         private bool _ReadValue(string type, XmlReader xml, out object o)
