@@ -89,66 +89,66 @@ namespace ArmadilloWizardLib.Data
             /// Any failure, including an invalid date or a short array, is logged and stored in
             /// Error instead of being thrown.
             /// </summary>
-            public Header(byte[] PassageBytes)
+            public Header(byte[] HeaderBytes)
             {
                 try
                 {
                     // Each timestamp takes 12 bytes: a 2-byte year at +0, single bytes for month,
                     // day, hour, minute and second at +2 to +6, and a float of milliseconds at +8.
                     // Byte 7 is not read.
-                    int year = (int)BitConverter.ToUInt16(PassageBytes, 0);
-                    int month = (int)PassageBytes[2];
-                    int day = (int)PassageBytes[3];
+                    int year = (int)BitConverter.ToUInt16(HeaderBytes, 0);
+                    int month = (int)HeaderBytes[2];
+                    int day = (int)HeaderBytes[3];
 
-                    int hr = (int)PassageBytes[4];
-                    int min = (int)PassageBytes[5];
-                    int sec = (int)PassageBytes[6];
+                    int hr = (int)HeaderBytes[4];
+                    int min = (int)HeaderBytes[5];
+                    int sec = (int)HeaderBytes[6];
                     // The float is truncated to whole milliseconds, and DateTime throws if the
                     // value falls outside 0–999.
-                    int milli = (int)BitConverter.ToSingle(PassageBytes, 8);
+                    int milli = (int)BitConverter.ToSingle(HeaderBytes, 8);
                     StartTime = new DateTime(year, month, day, hr, min, sec, milli);
 
-                    year = (int)BitConverter.ToUInt16(PassageBytes, 12);
-                    month = (int)PassageBytes[14];
-                    day = (int)PassageBytes[15];
+                    year = (int)BitConverter.ToUInt16(HeaderBytes, 12);
+                    month = (int)HeaderBytes[14];
+                    day = (int)HeaderBytes[15];
 
-                    hr = (int)PassageBytes[16];
-                    min = (int)PassageBytes[17];
-                    sec = (int)PassageBytes[18];
-                    milli = (int)BitConverter.ToSingle(PassageBytes, 20);
+                    hr = (int)HeaderBytes[16];
+                    min = (int)HeaderBytes[17];
+                    sec = (int)HeaderBytes[18];
+                    milli = (int)BitConverter.ToSingle(HeaderBytes, 20);
                     EndTime = new DateTime(year, month, day, hr, min, sec, milli);
 
                     // This one field is both a slice size (older files) and a data version (newer
                     // files), told apart only by whether the value is at least 6.
-                    int val4 = BitConverter.ToInt32(PassageBytes, 24);
+                    int val4 = BitConverter.ToInt32(HeaderBytes, 24);
                     if (val4 >= 6)
                         DataVersion = val4;
                     else
                         SliceSize = val4;
                     
-                    SliceCount = BitConverter.ToInt32(PassageBytes, 28);
-                    SensorsAutoTriggering = BitConverter.ToInt32(PassageBytes, 32);
-                    Leveled = BitConverter.ToInt32(PassageBytes, 36);
+                    SliceCount = BitConverter.ToInt32(HeaderBytes, 28);
+                    SensorsAutoTriggering = BitConverter.ToInt32(HeaderBytes, 32);
+                    Leveled = BitConverter.ToInt32(HeaderBytes, 36);
 
                     // With DataVersion at 0 for older files, this block is skipped, so TimeOffset
                     // stays zero and LeapSecondOffset stays 18.
                     if (DataVersion >= 6)
                     {   //time offset: hundreds are hours, the last 2 digits are minutes
-                        LeapSecondOffset = BitConverter.ToInt32(PassageBytes, 40);
+                        LeapSecondOffset = BitConverter.ToInt32(HeaderBytes, 40);
 
                         // Coded as hours×100 + minutes, for example 530 gives 5 h 30 min and -700
                         // gives -7 h 0 min. Integer division keeps the sign on both parts.
-                        int time = BitConverter.ToInt32(PassageBytes, 44);
+                        int time = BitConverter.ToInt32(HeaderBytes, 44);
                         int hours = (time / 100);
                         int minutes = time - (hours * 100);
                         TimeOffset = new TimeSpan(hours, minutes, 0);
                     }
 
                     // Threshold fields start at offset 64. Bytes 48–63 are not read.
-                    AMRThreshInfo = BitConverter.ToInt32(PassageBytes, 64);
-                    ANTHorzThreshInfo = BitConverter.ToInt32(PassageBytes, 68);
-                    ANTVertThreshInfo = BitConverter.ToInt32(PassageBytes, 72);
-                    ANTExtThreshInfo = BitConverter.ToInt32(PassageBytes, 76);
+                    AMRThreshInfo = BitConverter.ToInt32(HeaderBytes, 64);
+                    ANTHorzThreshInfo = BitConverter.ToInt32(HeaderBytes, 68);
+                    ANTVertThreshInfo = BitConverter.ToInt32(HeaderBytes, 72);
+                    ANTExtThreshInfo = BitConverter.ToInt32(HeaderBytes, 76);
                 }
                 catch (Exception ex) 
                 {
