@@ -120,11 +120,11 @@ namespace ArmadilloWizardLib.Data
 
                     // This one field is both a slice size (older files) and a data version (newer
                     // files), told apart only by whether the value is at least 6.
-                    int val4 = BitConverter.ToInt32(HeaderBytes, 24);
-                    if (val4 >= 6)
-                        DataVersion = val4;
+                    int sliceSizeOrVersion = BitConverter.ToInt32(HeaderBytes, 24);
+                    if (sliceSizeOrVersion >= 6)
+                        DataVersion = sliceSizeOrVersion;
                     else
-                        SliceSize = val4;
+                        SliceSize = sliceSizeOrVersion;
                     
                     SliceCount = BitConverter.ToInt32(HeaderBytes, 28);
                     SensorsAutoTriggering = BitConverter.ToInt32(HeaderBytes, 32);
@@ -138,9 +138,9 @@ namespace ArmadilloWizardLib.Data
 
                         // Coded as hours×100 + minutes, for example 530 gives 5 h 30 min and -700
                         // gives -7 h 0 min. Integer division keeps the sign on both parts.
-                        int time = BitConverter.ToInt32(HeaderBytes, 44);
-                        int hours = (time / 100);
-                        int minutes = time - (hours * 100);
+                        int tzoffset = BitConverter.ToInt32(HeaderBytes, 44);
+                        int hours = (tzoffset / 100);
+                        int minutes = tzoffset - (hours * 100);
                         TimeOffset = new TimeSpan(hours, minutes, 0);
                     }
 
