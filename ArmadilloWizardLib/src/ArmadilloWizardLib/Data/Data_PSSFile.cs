@@ -377,10 +377,10 @@ namespace ArmadilloWizardLib.Data
         /// events in a usable object, rather than byte arrays, etc.
         /// </summary>
         /// <param name="stream">The stream holding the PSS file bytes.</param>
-        /// <param name="full_agm_path">A PSS File path (full)</param>
-        public Data_PSSFile(Stream stream, string full_agm_path)
+        /// <param name="full_path">A PSS File path (full)</param>
+        public Data_PSSFile(Stream stream, string full_path)
         {
-            FullPath = full_agm_path;
+            FullPath = full_path;
             if (!stream.CanRead)
             {
                 Error = "Cannot read from stream.";
