@@ -96,25 +96,25 @@ namespace ArmadilloWizardLib.Data
                     // Each timestamp takes 12 bytes: a 2-byte year at +0, single bytes for month,
                     // day, hour, minute and second at +2 to +6, and a float of milliseconds at +8.
                     // Byte 7 is not read.
-                    int year = (int)BitConverter.ToUInt16(HeaderBytes, 0);
-                    int month = (int)HeaderBytes[2];
-                    int day = (int)HeaderBytes[3];
+                    int year = BitConverter.ToUInt16(HeaderBytes, 0);
+                    int month = HeaderBytes[2];
+                    int day = HeaderBytes[3];
 
-                    int hr = (int)HeaderBytes[4];
-                    int min = (int)HeaderBytes[5];
-                    int sec = (int)HeaderBytes[6];
+                    int hr = HeaderBytes[4];
+                    int min = HeaderBytes[5];
+                    int sec = HeaderBytes[6];
                     // The float is truncated to whole milliseconds, and DateTime throws if the
                     // value falls outside 0–999.
                     int milli = (int)BitConverter.ToSingle(HeaderBytes, 8);
                     StartTime = new DateTime(year, month, day, hr, min, sec, milli);
 
-                    year = (int)BitConverter.ToUInt16(HeaderBytes, 12);
-                    month = (int)HeaderBytes[14];
-                    day = (int)HeaderBytes[15];
+                    year = BitConverter.ToUInt16(HeaderBytes, 12);
+                    month = HeaderBytes[14];
+                    day = HeaderBytes[15];
 
-                    hr = (int)HeaderBytes[16];
-                    min = (int)HeaderBytes[17];
-                    sec = (int)HeaderBytes[18];
+                    hr = HeaderBytes[16];
+                    min = HeaderBytes[17];
+                    sec = HeaderBytes[18];
                     milli = (int)BitConverter.ToSingle(HeaderBytes, 20);
                     EndTime = new DateTime(year, month, day, hr, min, sec, milli);
 
@@ -225,23 +225,23 @@ namespace ArmadilloWizardLib.Data
                     FullPath = full_path;
                     TimeOffset = timeOffset;
 
-                    int year = (int)BitConverter.ToUInt16(PassageBytes, 0);
-                    int month = (int)PassageBytes[2];
-                    int day = (int)PassageBytes[3];
+                    int year = BitConverter.ToUInt16(PassageBytes, 0);
+                    int month = PassageBytes[2];
+                    int day = PassageBytes[3];
 
-                    int hr = (int)PassageBytes[4];
-                    int min = (int)PassageBytes[5];
-                    int sec = (int)PassageBytes[6];
+                    int hr = PassageBytes[4];
+                    int min = PassageBytes[5];
+                    int sec = PassageBytes[6];
                     int milli = (int)BitConverter.ToSingle(PassageBytes, 8);
                     StartTime = new DateTime(year, month, day, hr, min, sec, milli);
 
-                    year = (int)BitConverter.ToUInt16(PassageBytes, 12);
-                    month = (int)PassageBytes[14];
-                    day = (int)PassageBytes[15];
+                    year = BitConverter.ToUInt16(PassageBytes, 12);
+                    month = PassageBytes[14];
+                    day = PassageBytes[15];
 
-                    hr = (int)PassageBytes[16];
-                    min = (int)PassageBytes[17];
-                    sec = (int)PassageBytes[18];
+                    hr = PassageBytes[16];
+                    min = PassageBytes[17];
+                    sec = PassageBytes[18];
                     milli = (int)BitConverter.ToSingle(PassageBytes, 20);
                     EndTime = new DateTime(year, month, day, hr, min, sec, milli);
                     
