@@ -182,13 +182,13 @@ namespace ArmadilloWizardLib.Data
                 TimeOffset = new System.TimeSpan(tzhours, tzmins, 0);
 
                 /** Factory ID (16 bytes) **/
-                byte[] content_bytes = new byte[SIZE_FACTORYID];
-                Buffer.BlockCopy(bytes, index, content_bytes, 0, SIZE_FACTORYID);
+                byte[] factoryid_bytes = new byte[SIZE_FACTORYID];
+                Buffer.BlockCopy(bytes, index, factoryid_bytes, 0, SIZE_FACTORYID);
                 index += SIZE_FACTORYID;
                 
-                string content = encoding.GetString(content_bytes);
-                null_term = content.IndexOf('\0');
-                this.FactoryID = content.Substring(0, null_term);
+                string factoryid = encoding.GetString(factoryid_bytes);
+                null_term = factoryid.IndexOf('\0');
+                this.FactoryID = factoryid.Substring(0, null_term);
 
             }
 
