@@ -1793,13 +1793,13 @@ namespace ArmadilloWizardLib.Data
             int minutes = (int)(60 * (TimeOffsetInHours - hours));
             TimeSpan span = new TimeSpan(hours, minutes, 0);
 
-            DateTime selectedPasstime = DataStartTime;
+            DateTime startTime = DataStartTime;
             // MinValue means no data, so no offset is added; adding a negative offset to it would
             // throw.
             if (DataStartTime != DateTime.MinValue)
-                selectedPasstime = DataStartTime.Add(span);
+                startTime = DataStartTime.Add(span);
 
-            string rval = selectedPasstime.ToString("yyyy MM dd - HH mm ss - ");
+            string rval = startTime.ToString("yyyy MM dd - HH mm ss - ");
             double seconds = ((double)this.DataCount) / (double)DataSlice.SLICES_PER_SECOND;
             rval += string.Format("{0:.000} s", seconds);
             return rval;
