@@ -619,7 +619,7 @@ namespace ArmadilloWizardLib.Data
                 byte minutes	= (byte)time.Minute;
                 byte seconds	= (byte)time.Second;
                 byte dummy_byte = 0;
-                float millis	= (float)time.Millisecond;
+                float millis	= time.Millisecond;
 
                 writer.Write(year);
                 writer.Write(month);
@@ -1800,7 +1800,7 @@ namespace ArmadilloWizardLib.Data
                 startTime = DataStartTime.Add(span);
 
             string rval = startTime.ToString("yyyy MM dd - HH mm ss - ");
-            double seconds = ((double)this.DataCount) / (double)DataSlice.SLICES_PER_SECOND;
+            double seconds = ((double)this.DataCount) / DataSlice.SLICES_PER_SECOND;
             rval += string.Format("{0:.000} s", seconds);
             return rval;
         }
