@@ -694,7 +694,7 @@ namespace ArmadilloWizardLib.Data
                 // Only the Hours and Minutes components are read; Days and Seconds are dropped. An
                 // offset of 1 day 2 hours 30 minutes gives 2.5, not 26.5. A negative TimeSpan
                 // keeps its sign in both parts, so -5:30 gives -5 + (-30/60) = -5.5.
-                return TimeOffset.Hours + ((double)TimeOffset.Minutes / 60d);
+                return TimeOffset.Hours + (TimeOffset.Minutes / 60d);
             }
             set
             {
