@@ -53,7 +53,7 @@ namespace ArmadilloWizardLib
             {
                 // Get the coordinate in any degree increment by diving it by 100 and removing the decimal to get just the 'DD'
                 //  as the minutes take up the last two integer digits.
-                d = Math.Truncate((double)coord / 100);
+                d = Math.Truncate(coord / 100);
                 // Remove the degree increment by subtracting it off by itself times 100
                 coord -= (d * 100); //parse the minutes from the MMmmmmm format
                 // Add the remaining decimal after dividing remaining minutes by 60 for degree notation
