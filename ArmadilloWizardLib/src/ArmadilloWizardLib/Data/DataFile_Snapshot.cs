@@ -549,8 +549,8 @@ namespace ArmadilloWizardLib.Data
                     // Convert from UTC time to GPS time
                     if (time != DateTime.MinValue)
                     {
-                        int lip_seconds = Armadillo_Util.GetLeapSeconds(time);
-                        time = time.Add(new TimeSpan(0, 0, lip_seconds));
+                        int leap_seconds = Armadillo_Util.GetLeapSeconds(time);
+                        time = time.Add(new TimeSpan(0, 0, leap_seconds));
                     }
                 }
                 // Versions below 5 also stored times shifted by the site offset. For example, with
