@@ -371,12 +371,12 @@ namespace ArmadilloWizardLib.Data
             {
                 foreach (SupportedSensors key in _data.Keys)
                 {
-                    // When a list is empty, cnt is -1. The Count check comes first, so index -1 is
+                    // When a list is empty, lastIndex is -1. The Count check comes first, so index -1 is
                     // never read.
-                    int cnt = _data[key].Count - 1;
-                    if (_data[key].Count > 0 && _data[key][cnt].Timestamp_GPS > val)
+                    int lastIndex = _data[key].Count - 1;
+                    if (_data[key].Count > 0 && _data[key][lastIndex].Timestamp_GPS > val)
                     {
-                        val = _data[key][cnt].Timestamp_GPS;
+                        val = _data[key][lastIndex].Timestamp_GPS;
                     }
                 }
             }
