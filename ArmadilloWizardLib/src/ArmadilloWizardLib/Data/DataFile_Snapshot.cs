@@ -24,7 +24,7 @@ namespace ArmadilloWizardLib.Data
         /// Version 8 is the only version that uses the AGMData2 sample layout. LoadFrom compares
         /// against it with equality.
         /// </summary>
-        private const  int    MIN_VERSION_AGM2_DATA         = 8;
+        private const  int    VERSION_AGM2_DATA             = 8;
         /// <summary>
         /// Label checked against the string after the version number for files of version 5 or
         /// lower.
@@ -852,7 +852,7 @@ namespace ArmadilloWizardLib.Data
                 {
                     this._ReadDataSamples_ver7_and_lower(DataVersion, rdr, data_count);
                 }
-                else if (DataVersion == MIN_VERSION_AGM2_DATA)
+                else if (DataVersion == VERSION_AGM2_DATA)
                 {
                     this._ReadDataSamples_ver8(rdr, data_count);
                 }
