@@ -162,10 +162,10 @@ namespace ArmadilloWizardLib.Dialogs
 
       // Job Node
       {
-        UltraTreeNode nodeBattery_ = new UltraTreeNode("Job");
-        nodeBattery_.Nodes.Add(this._nodeCurrentJob);
-        nodeBattery_.Nodes.Add(this._nodeTimeOffset);
-        this.tree_Info.Nodes.Add(nodeBattery_);
+        UltraTreeNode nodeJob = new UltraTreeNode("Job");
+        nodeJob.Nodes.Add(this._nodeCurrentJob);
+        nodeJob.Nodes.Add(this._nodeTimeOffset);
+        this.tree_Info.Nodes.Add(nodeJob);
       }
 
       // GPS Node
