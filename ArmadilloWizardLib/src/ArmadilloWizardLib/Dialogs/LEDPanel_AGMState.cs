@@ -39,7 +39,7 @@ namespace ArmadilloWizardLib.Dialogs
 		#endregion
 		#region Fields
 		private List<Image> _animationImages = new List<Image>();
-		private UltraPictureBox _animationImage;
+		private UltraPictureBox _animatedLight;
 		int _animationIdx;
 		#endregion
 
@@ -99,7 +99,7 @@ namespace ArmadilloWizardLib.Dialogs
 			animationTimer.Enabled = false;
 			animationTimer.Interval = 300;
 			_animationIdx = 0;
-			_animationImage = null;
+			_animatedLight = null;
 			_animationImages.Clear();
 			_ChangeImage(State_Syncing, Resources.bullet_ball_edge);
 			_ChangeImage(State_Ready, Resources.bullet_ball_edge);
@@ -117,17 +117,17 @@ namespace ArmadilloWizardLib.Dialogs
 					toolTip_LEDPanel.SetToolTip(State_Syncing, AGMState.Syncing.ToString());
 					_animationImages.Add(Resources.bullet_ball_glass_pink);
 					_animationImages.Add(Resources.bullet_ball_edge);
-					_animationImage = State_Syncing;
+					_animatedLight = State_Syncing;
 					animationTimer.Enabled = true;
 					break;
 				case AGMState.Ready:
 					_ChangeImage(State_Ready, Resources.bullet_ball_glass_pink);
-					_animationImage = State_Ready;
+					_animatedLight = State_Ready;
 					break;
 				case AGMState.Levelling:
 					_animationImages.Add(Resources.bullet_ball_glass_pink);
 					_animationImages.Add(Resources.bullet_ball_glass_green);
-					_animationImage = State_Levelling;
+					_animatedLight = State_Levelling;
 					animationTimer.Enabled = true;
 					break;
 				case AGMState.Monitoring:
@@ -147,13 +147,13 @@ namespace ArmadilloWizardLib.Dialogs
 						_animationImages.Add(Resources.bullet_ball_glass_green);
 					for (int idx = 0; idx < 12; idx++) //add twelve off-images to give the final few passes time to actually show on screen
 						_animationImages.Add(Resources.bullet_ball_edge);
-					_animationImage = State_Monitoring;
+					_animatedLight = State_Monitoring;
 					animationTimer.Enabled = true;
 					break;
 				case AGMState.Triggering:
 					_animationImages.Add(Resources.bullet_ball_glass_green);
 					_animationImages.Add(Resources.bullet_ball_edge);
-					_animationImage = State_Triggering;
+					_animatedLight = State_Triggering;
 					animationTimer.Interval = 125;
 					animationTimer.Enabled = true;
 					break;
@@ -162,7 +162,7 @@ namespace ArmadilloWizardLib.Dialogs
 					_animationImages.Add(Resources.bullet_ball_glass_yellow);
 					_animationImages.Add(Resources.bullet_ball_edge);
 					// Charging reuses the Syncing light, and its tooltip, in yellow.
-					_animationImage = State_Syncing;
+					_animatedLight = State_Syncing;
 					animationTimer.Enabled = true;
 					break;
 			}
@@ -172,12 +172,12 @@ namespace ArmadilloWizardLib.Dialogs
 		#region Events
 		private void animationTimer_Tick(object sender, EventArgs e)
 		{
-			if (_animationImages.Count == 0 || _animationImage == null)
+			if (_animationImages.Count == 0 || _animatedLight == null)
 				return;
 			// Wraps back to frame 0 after the last frame, so the sequence loops.
 			if (_animationIdx > _animationImages.Count - 1 || _animationIdx < 0)
 				_animationIdx = 0;
-			_ChangeImage(_animationImage, _animationImages[_animationIdx]);
+			_ChangeImage(_animatedLight, _animationImages[_animationIdx]);
 			_animationIdx++;
 		}
 		#endregion
