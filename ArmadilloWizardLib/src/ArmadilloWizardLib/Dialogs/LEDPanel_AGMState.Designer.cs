@@ -50,7 +50,7 @@ namespace ArmadilloWizardLib.Dialogs
 			// 
 			// State_Levelling
 			// 
-			appearance1.Image = ((object)(resources.GetObject("appearance1.Image")));
+			appearance1.Image = resources.GetObject("appearance1.Image");
 			this.State_Levelling.Appearance = appearance1;
 			this.State_Levelling.BorderShadowColor = System.Drawing.Color.Empty;
 			this.State_Levelling.DefaultImage = global::ArmadilloWizardLib.Properties.Resources.bullet_ball_edge;
@@ -65,7 +65,7 @@ namespace ArmadilloWizardLib.Dialogs
 			// 
 			// State_Syncing
 			// 
-			appearance2.Image = ((object)(resources.GetObject("appearance2.Image")));
+			appearance2.Image = resources.GetObject("appearance2.Image");
 			this.State_Syncing.Appearance = appearance2;
 			this.State_Syncing.BorderShadowColor = System.Drawing.Color.Empty;
 			this.State_Syncing.DefaultImage = global::ArmadilloWizardLib.Properties.Resources.bullet_ball_edge;
@@ -80,7 +80,7 @@ namespace ArmadilloWizardLib.Dialogs
 			// 
 			// State_Ready
 			// 
-			appearance3.Image = ((object)(resources.GetObject("appearance3.Image")));
+			appearance3.Image = resources.GetObject("appearance3.Image");
 			this.State_Ready.Appearance = appearance3;
 			this.State_Ready.BorderShadowColor = System.Drawing.Color.Empty;
 			this.State_Ready.DefaultImage = global::ArmadilloWizardLib.Properties.Resources.bullet_ball_edge;
@@ -95,7 +95,7 @@ namespace ArmadilloWizardLib.Dialogs
 			// 
 			// State_Monitoring
 			// 
-			appearance4.Image = ((object)(resources.GetObject("appearance4.Image")));
+			appearance4.Image = resources.GetObject("appearance4.Image");
 			this.State_Monitoring.Appearance = appearance4;
 			this.State_Monitoring.BorderShadowColor = System.Drawing.Color.Empty;
 			this.State_Monitoring.DefaultImage = global::ArmadilloWizardLib.Properties.Resources.bullet_ball_edge;
@@ -110,7 +110,7 @@ namespace ArmadilloWizardLib.Dialogs
 			// 
 			// State_Triggering
 			// 
-			appearance5.Image = ((object)(resources.GetObject("appearance5.Image")));
+			appearance5.Image = resources.GetObject("appearance5.Image");
 			this.State_Triggering.Appearance = appearance5;
 			this.State_Triggering.BorderShadowColor = System.Drawing.Color.Empty;
 			this.State_Triggering.DefaultImage = global::ArmadilloWizardLib.Properties.Resources.bullet_ball_edge;
