@@ -177,29 +177,27 @@ namespace EvtaTec
     public class MapTools
     {
         /// <summary>
-        /// Only the local names are swapped: lat1/lat2 hold the longitudes and lon1/lon2 the
-        /// latitudes, so the parameters are used as named. The result is normalised to the range 0
-        /// up to but not including 360.
+        /// The result is normalised to the range 0 up to but not including 360.
         /// </summary>
         public static double getBearingDegrees(double dLon1, double dLat1, double dLon2, double dLat2)
         {
             double pi = 3.141592654;
-            double lat1 = dLon1 * pi / 180;
-            double lon1 = dLat1 * pi / 180;
-            double lat2 = dLon2 * pi / 180;
-            double lon2 = dLat2 * pi / 180;
+            double lon1 = dLon1 * pi / 180;
+            double lat1 = dLat1 * pi / 180;
+            double lon2 = dLon2 * pi / 180;
+            double lat2 = dLat2 * pi / 180;
 
             double Bearing;
             double dLon;
-            dLon = lat2 - lat1;
+            dLon = lon2 - lon1;
 
             double A;
-            A = Math.Cos(dLon) * Math.Cos(lon1) * Math.Cos(lon2) + Math.Sin(lon1) * Math.Sin(lon2);
+            A = Math.Cos(dLon) * Math.Cos(lat1) * Math.Cos(lat2) + Math.Sin(lat1) * Math.Sin(lat2);
 
             double tan_bearing;
-            tan_bearing = Math.Sin(lon2) - Math.Sin(lon1) * A;
+            tan_bearing = Math.Sin(lat2) - Math.Sin(lat1) * A;
 
-            Bearing = Math.Atan2(Math.Sin(dLon) * Math.Cos(lon1) * Math.Cos(lon2), tan_bearing);
+            Bearing = Math.Atan2(Math.Sin(dLon) * Math.Cos(lat1) * Math.Cos(lat2), tan_bearing);
             // Converts from radians to degrees. Atan2 returns values from -pi to pi, which is -180
             // to 180 before the correction below.
             Bearing /= 2.0 * pi;
