@@ -224,18 +224,16 @@ namespace EvtaTec
         {
             double lon1, lat1, lon2, lat2;
             double pi = 3.141592654;
-            double Distance;
 
             lon1 = dLon1 * pi / 180;
             lat1 = dLat1 * pi / 180;
             lon2 = dLon2 * pi / 180;
             lat2 = dLat2 * pi / 180;
 
-            Distance = Math.Acos(
+            return Math.Acos(
                 Math.Cos(lat1) * Math.Cos(lon1) * Math.Cos(lat2) * Math.Cos(lon2) +
                 Math.Cos(lat1) * Math.Sin(lon1) * Math.Cos(lat2) * Math.Sin(lon2) +
                 Math.Sin(lat1) * Math.Sin(lat2)) * 6378.0 / 1.609;
-            return Distance;
         }
 
         // This is not a true distance calculation but a fast one
