@@ -37,12 +37,12 @@ namespace EvtaTec
             get { return Math.Truncate(_Latitude) * 100 + Min; }
             set
             {
-                Double temp, frac;
-                // For example, 4807.038 gives temp = 48, minutes 7.038, 7.038/60 = 0.1173, so the
+                Double degrees, frac;
+                // For example, 4807.038 gives degrees = 48, minutes 7.038, 7.038/60 = 0.1173, so the
                 // stored value is 48.1173.
-                temp = (Math.Truncate(value / 100));
-                frac = ((value - (temp * 100)) / 60);
-                _Latitude = temp + frac;
+                degrees = (Math.Truncate(value / 100));
+                frac = ((value - (degrees * 100)) / 60);
+                _Latitude = degrees + frac;
             }
         }
 
@@ -123,10 +123,10 @@ namespace EvtaTec
             get { return Math.Truncate(_Longitude) * 100 + Min; }
             set
             {
-                Double temp, frac;
-                temp = (Math.Truncate(value / 100));
-                frac = ((value - (temp * 100)) / 60);
-                _Longitude = temp + frac;
+                Double degrees, frac;
+                degrees = (Math.Truncate(value / 100));
+                frac = ((value - (degrees * 100)) / 60);
+                _Longitude = degrees + frac;
             }
         }
 
