@@ -417,14 +417,14 @@ namespace EvtaTec
             // of Latitude, Longitude to determine the
             // closest course marker to the current position.
             double smallestDistance = double.MaxValue;
-            double dTemp;
+            double dDistance;
             for (int count = 0; count < _FullList.Count; count++)
             {
                 mapCoursePoint point = (mapCoursePoint)_FullList[count];
-                dTemp = MapTools.getFastDistanceSquared(dLongitude, dLatitude, point.Longitude, point.Latitude);
-                if (dTemp < smallestDistance)
+                dDistance = MapTools.getFastDistanceSquared(dLongitude, dLatitude, point.Longitude, point.Latitude);
+                if (dDistance < smallestDistance)
                 {
-                    smallestDistance = dTemp;
+                    smallestDistance = dDistance;
                     index = count;
                 }
             }
