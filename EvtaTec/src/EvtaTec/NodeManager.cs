@@ -193,8 +193,8 @@ namespace EvtaTec {
             uint nSecs = (_localNode.GpsTime % 100);
 
             // adjust times from 1000 notation to exact to the second for age calculation
-            uint dLocalTimeSecs = nHrs * 60 * 60 + nMins * 60 + nSecs;
-            _localNode.TimeSecs = dLocalTimeSecs;
+            uint unTimeSecs = nHrs * 60 * 60 + nMins * 60 + nSecs;
+            _localNode.TimeSecs = unTimeSecs;
 
             // update all node's distance and bearing every GPS_DECIMATION seconds
             //  and recalculate ages
@@ -215,16 +215,16 @@ namespace EvtaTec {
                 nMins = (node.GpsTime % 10000) / 100;
                 nSecs = (node.GpsTime % 100);
                 // adjust times from 1000 notation to exact to the second for age calculation
-                dLocalTimeSecs = nHrs * 60 * 60 + nMins * 60 + nSecs;
+                unTimeSecs = nHrs * 60 * 60 + nMins * 60 + nSecs;
                 // A node stamp later than the local stamp is read as coming from before midnight.
                 // For example local 5 s and node 86395 s give an age of 86400 - 86395 + 5 = 10.
                 // The same rule also turns a node stamp that is slightly ahead of the local clock
                 // into an age of nearly a full day.
-                if (_localNode.TimeSecs < dLocalTimeSecs)
+                if (_localNode.TimeSecs < unTimeSecs)
                     // midnight rollover
-                    node.Age = (24 * 60 * 60 - dLocalTimeSecs + _localNode.TimeSecs);
+                    node.Age = (24 * 60 * 60 - unTimeSecs + _localNode.TimeSecs);
                 else
-                    node.Age = (_localNode.TimeSecs - dLocalTimeSecs);
+                    node.Age = (_localNode.TimeSecs - unTimeSecs);
             }
             if (LocalMove != null)
                 LocalMove(this);
