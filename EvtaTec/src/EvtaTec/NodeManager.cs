@@ -432,8 +432,6 @@ namespace EvtaTec {
             {
                 // wait till the next sentence before raising the update event
                 _bUpdateRequired = true;
-
-                NMEAToolkit.Response.AGMRT _obj = new NMEAToolkit.Response.AGMRT();
                 return;
             }
             else if ("GPWPL" == e.Value.Label)
