@@ -633,13 +633,13 @@ namespace NMEAToolkit.Commands
                     type = "GPSTIME";
                     break;
             }
-            string yesno = "";
+            string sentence = "";
             if (_YesNo == true)
-                yesno = "$AGMCOMM,SETSTREAM," + type + ",1*";
+                sentence = "$AGMCOMM,SETSTREAM," + type + ",1*";
             else
-                yesno = "$AGMCOMM,SETSTREAM," + type + ",0*";
+                sentence = "$AGMCOMM,SETSTREAM," + type + ",0*";
 
-            string strReturn = NMEAStringTools.AddCRC(yesno);
+            string strReturn = NMEAStringTools.AddCRC(sentence);
             return strReturn + "\r\n";
         }
         #endregion
