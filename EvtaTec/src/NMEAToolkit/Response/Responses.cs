@@ -115,10 +115,6 @@ namespace NMEAToolkit.Response
     public class SATASREP : NMEAResponse { }
     public class SHUTDOWN : NMEAResponse { }
     public class STATECAN : NMEAResponse { }
-    /// <summary>
-    /// Marks the start of a block of race-tracking sentences; it carries no values that are read.
-    /// </summary>
-    public class AGMRT : NMEAResponse { }
     #endregion
 
     /// <summary>
