@@ -453,18 +453,18 @@ namespace AGMDataTools
         public DataFileHeader(BinaryReader file)
         {
             // Check if timestamp is valid
-            int z, n, k, c, e, u;
-            float p;
+            int year, day, hour, month, minute, second;
+            float milliseconds;
             try
             {
                 // The date word is little-endian. Bits 0-5 give the year offset from 2000, bits
                 // 6-10 give the day and bits 11-15 give the hour. The time word gives the month in
                 // bits 0-3, the minute in bits 4-9 and the second in bits 10-15.
-                UInt16 t = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
-                z = (t & 0x3F) + 2000; n = (t >> 6) & 0x1F; k = (t >> 11) & 0x1F;
-                UInt16 cp = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
-                c = cp & 0xF; e = (cp >> 4) & 0x3F; u = (cp >> 10) & 0x3F;
-                p = file.ReadSingle();
+                UInt16 dateWord = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
+                year = (dateWord & 0x3F) + 2000; day = (dateWord >> 6) & 0x1F; hour = (dateWord >> 11) & 0x1F;
+                UInt16 timeWord = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
+                month = timeWord & 0xF; minute = (timeWord >> 4) & 0x3F; second = (timeWord >> 10) & 0x3F;
+                milliseconds = file.ReadSingle();
             }
             catch (Exception error_val)
             {
@@ -472,7 +472,7 @@ namespace AGMDataTools
             }
             try
             {
-                _fileDateTime = new DateTime(z, c, n, k, e, u, (int)p);
+                _fileDateTime = new DateTime(year, month, day, hour, minute, second, (int)milliseconds);
             }
             catch (Exception)
             {
@@ -551,19 +551,19 @@ namespace AGMDataTools
         public DataFilePassageHeader(BinaryReader file)
         {
             // Check if timestamp is valid
-            int z, n, k, c, e, u;
-            float p;
+            int year, day, hour, month, minute, second;
+            float milliseconds;
             try
             {
-                UInt16 t = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
-                z = (t & 0x3F) + 2000;
-                n = (t >> 6) & 0x1F;
-                k = (t >> 11) & 0x1F;
-                UInt16 cp = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
-                c = cp & 0xF;
-                e = (cp >> 4) & 0x3F;
-                u = (cp >> 10) & 0x3F;
-                p = file.ReadSingle();
+                UInt16 dateWord = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
+                year = (dateWord & 0x3F) + 2000;
+                day = (dateWord >> 6) & 0x1F;
+                hour = (dateWord >> 11) & 0x1F;
+                UInt16 timeWord = (UInt16)(file.ReadByte() + (file.ReadByte() << 8));
+                month = timeWord & 0xF;
+                minute = (timeWord >> 4) & 0x3F;
+                second = (timeWord >> 10) & 0x3F;
+                milliseconds = file.ReadSingle();
             }
             catch (Exception error_val)
             {
@@ -571,7 +571,7 @@ namespace AGMDataTools
             }
             try
             {
-                _PassageTime = new DateTime(z, c, n, k, e, u, Convert.ToInt32(p));
+                _PassageTime = new DateTime(year, month, day, hour, minute, second, Convert.ToInt32(milliseconds));
             }
             catch (Exception)
             {
@@ -730,20 +730,20 @@ namespace AGMDataTools
         /// </summary>
         public void ParseRecord(byte[] bytes, long offset)
         {
-            UInt16 ymd = BitConverter.ToUInt16(bytes, (int)offset);
-            int z = (ymd & 0x3F) + 2000;
-            int n = (ymd >> 6) & 0x1F;
-            int k = (ymd >> 11) & 0x1F;
-            UInt16 cp = BitConverter.ToUInt16(bytes, (int)offset + 2);
-            int c = cp & 0xF;
-            int e = (cp >> 4) & 0x3F;
-            int u = (cp >> 10) & 0x3F;
+            UInt16 dateWord = BitConverter.ToUInt16(bytes, (int)offset);
+            int year = (dateWord & 0x3F) + 2000;
+            int day = (dateWord >> 6) & 0x1F;
+            int hour = (dateWord >> 11) & 0x1F;
+            UInt16 timeWord = BitConverter.ToUInt16(bytes, (int)offset + 2);
+            int month = timeWord & 0xF;
+            int minute = (timeWord >> 4) & 0x3F;
+            int second = (timeWord >> 10) & 0x3F;
             _MSec = BitConverter.ToSingle(bytes, (int)(offset + 4));
             try
             {
                 // Milliseconds are floored before conversion. A value of 1000 or more makes
                 // DateTime throw, which is reported as a bad record timestamp.
-                _Timestamp = new DateTime(z, c, n, k, e, u, Convert.ToInt32(Math.Floor(_MSec)));
+                _Timestamp = new DateTime(year, month, day, hour, minute, second, Convert.ToInt32(Math.Floor(_MSec)));
             }
             catch (Exception)
             {
