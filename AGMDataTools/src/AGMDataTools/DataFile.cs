@@ -300,10 +300,10 @@ namespace AGMDataTools
                 // Max and min start at opposite ends of the UInt16 range so that the first record
                 // sets both.
                 UInt16 axmax = 0, aymax = 0, azmax = 0;
-                UInt16 axmin = 65535, aymin = 65535, azmin = 65535;
-                UInt16 gmax = 0, gmin = 65535;
+                UInt16 axmin = UInt16.MaxValue, aymin = UInt16.MaxValue, azmin = UInt16.MaxValue;
+                UInt16 gmax = 0, gmin = UInt16.MaxValue;
                 Int64 HSum = 0, VSum = 0, ESum = 0;
-                UInt16 Hmax = 0, Hmin = 65535;
+                UInt16 Hmax = 0, Hmin = UInt16.MaxValue;
                 int ACqty = 0, OLqty = 0;
                 double Dqty = 0;
                 // Group boundaries use integer division, so the groups cover numRecords exactly
