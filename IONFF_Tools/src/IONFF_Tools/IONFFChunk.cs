@@ -180,7 +180,7 @@ namespace IONFF_Tools
         public SITEINFO(Byte[] pBytes)
         {
             int len = pBytes.Length;
-            int restoreVal;
+            int pos;
             int i = 0;
             // Each entry is an 8-byte key, a 4-byte value length at offset 8, and the value from
             // offset 16. The loop needs more than 16 bytes left to start an entry.
@@ -189,9 +189,9 @@ namespace IONFF_Tools
                 String key = "";
                 String value = "";
                 int startOfIteration = i;
-                for (restoreVal = i; (restoreVal < i+8) && (pBytes[restoreVal] != 0); restoreVal++) 
+                for (pos = i; (pos < i+8) && (pBytes[pos] != 0); pos++) 
                 {
-                   key  += ((char) pBytes[restoreVal]).ToString();
+                   key  += ((char) pBytes[pos]).ToString();
                 }
                 // An empty key ends parsing, and the entries already read are kept.
                 if (key.Length ==0 || key.Length > 8)
@@ -207,14 +207,14 @@ namespace IONFF_Tools
                 {
                     return;
                 }
-                for (restoreVal = i; (restoreVal < i+ valueLen) && (pBytes[restoreVal] != 0); restoreVal++) 
+                for (pos = i; (pos < i+ valueLen) && (pBytes[pos] != 0); pos++) 
                 {
-                   value  += ((char) pBytes[restoreVal]).ToString();
+                   value  += ((char) pBytes[pos]).ToString();
                 }
                 Add(new SITEINFOPiece(key,value));
                 // The next entry starts at the end of the declared length, or one byte past where
                 // the value stopped if that is further (a terminator after a full-length value).
-                i = Math.Max(restoreVal + 1, i + valueLen); // skip the terminator and any padding
+                i = Math.Max(pos + 1, i + valueLen); // skip the terminator and any padding
             }
         }
     }
