@@ -243,7 +243,7 @@ namespace IONFF_Tools
             {
                 SliceSeries ss = new SliceSeries(chunk, byteCounter);
                 Add(ss);
-                byteCounter += (UInt32) (chunk.BytesPerSample * chunk.SamplesPerSlice);
+                byteCounter += chunk.BytesPerSample * chunk.SamplesPerSlice;
             }
             _File = pFile;
         }
