@@ -241,8 +241,7 @@ namespace IONFF_Tools
             uint byteCounter = pFormat.TimeStampSizeOnDisk;
             foreach (SeriesChunk chunk in pSeriesList)
             {
-                SliceSeries ss = new SliceSeries(chunk, byteCounter);
-                Add(ss);
+                Add(new SliceSeries(chunk, byteCounter));
                 byteCounter += chunk.BytesPerSample * chunk.SamplesPerSlice;
             }
             _File = pFile;
