@@ -59,9 +59,9 @@ namespace IONFF_Tools
             while (pStream.Position < pStream.Length)
             {
                 IONFFChunk tChunk = new IONFFChunk(pStream);
-                foreach (String errors in tChunk.Header.Errors)
+                foreach (String error in tChunk.Header.Errors)
                 {
-                    _Errors.Add(errors);
+                    _Errors.Add(error);
                 }
                 _Chunks.Add(tChunk);
             }
