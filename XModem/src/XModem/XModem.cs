@@ -312,8 +312,8 @@ namespace XModem
                         // Array is buf[0 to 1027] since we pass in data and do "xbuff[0] = i;" and "int bytesRead = ((int)bufsz + (useCRC ? 1 : 0) + 3);"
                         int data_len = (int)(Math.Min(bufsz, bytesRead - (useCRC ? 1 : 0) - 3));    // should be should be canonical PACKET_SIZE, but dont trust the other end
 
-                        bool packetNumbep_ok = xbuff[1] == _packetNumber;
-                        if (!packetNumbep_ok) WelreRex.Logging.ApplicationLogger.Instance.Log("Packet number failed.", WelreRex.Logging.ApplicationLogger.Severity.Critical);
+                        bool packetNumber_ok = xbuff[1] == _packetNumber;
+                        if (!packetNumber_ok) WelreRex.Logging.ApplicationLogger.Instance.Log("Packet number failed.", WelreRex.Logging.ApplicationLogger.Severity.Critical);
                         // The byte after the block number must be its ones' complement, e.g. 0x01
                         // then 0xFE.
                         bool packetNotpn_ok = xbuff[1] == (byte)~xbuff[2];
@@ -321,7 +321,7 @@ namespace XModem
                         bool checksums_ok = check(useCRC, xbuff, 3, data_len);
                         if (!checksums_ok) WelreRex.Logging.ApplicationLogger.Instance.Log("Packet CRC check failed.", WelreRex.Logging.ApplicationLogger.Severity.Critical);
 
-                        if ((packetNotpn_ok) && (packetNumbep_ok) && (checksums_ok))
+                        if ((packetNotpn_ok) && (packetNumber_ok) && (checksums_ok))
                         {
                             // How much data to write to the file?
                             uint file_write = bufsz;
