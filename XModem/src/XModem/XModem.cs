@@ -71,7 +71,7 @@ namespace XModem
         /// </summary>
         protected uint _packetSize = PACKET_SIZE_C;
 
-        protected byte _transferChar = 0x43;
+        protected byte _transferChar = C;
         public byte TransferChar
         {
             get { return _transferChar; }
@@ -472,7 +472,7 @@ namespace XModem
 
                 if (gotByte)
                 {
-                    if (c == 0x43)
+                    if (c == C)
                     {   // Got the "Anyone there?" from the other end;  we are requested to send in CRC mode
                         SendStatusUpdate("GOT 'C'");
                         // crc = 1 also sets the frame length in startTrans: bufsz + 4 + crc gives
