@@ -434,10 +434,10 @@ namespace XModem
         {
             if (isCRC)
             {
-                ushort _c = CRC16.CRC16_ccitt(buf, index, sz);
+                ushort _calcCRC = CRC16.CRC16_ccitt(buf, index, sz);
                 ushort _pktCRC = (ushort)((buf[sz + index] << 8) + buf[sz + index + 1]);
 
-                if (_c == _pktCRC) return true;
+                if (_calcCRC == _pktCRC) return true;
             }
             else
             {
