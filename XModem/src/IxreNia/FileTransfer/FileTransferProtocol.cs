@@ -49,7 +49,7 @@ namespace IxreNia.FileTransfer
         /// <summary>
         /// Always throws here; a subclass must override this to transmit.
         /// </summary>
-        public virtual TransferResult TransmitFile(BinaryReader pWriter, int pFileSize)
+        public virtual TransferResult TransmitFile(BinaryReader pReader, int pFileSize)
         {
             throw new Exception("Cannot transmit: Invalid File Transfer Protocol");
         }
