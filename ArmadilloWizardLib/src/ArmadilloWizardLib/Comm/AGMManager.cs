@@ -450,10 +450,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                         int intOffset = Convert.ToInt32(e.Message.ParamValue);
                         int offsetHours = intOffset / 100;
                         int offsetMinutes = intOffset - (offsetHours * 100);
-                        double dbLOffsetMin = (double)offsetHours + (double)offsetMinutes / 60.0;
-                        // Despite the local variable's name, the value stored is in hours with a
-                        // fractional part, not minutes.
-                        agm.TimeOffset = dbLOffsetMin;
+                        agm.TimeOffset = offsetHours + offsetMinutes / 60.0;
                     }
                     catch (Exception ex)
                     {
@@ -608,8 +605,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
                         int intOffset = Convert.ToInt32(e.Message.ParamValue);
                         int offsetHours = intOffset / 100;
                         int offsetMinutes = intOffset - (offsetHours * 100);
-                        double dbLOffsetMin = (double)offsetHours + (double)offsetMinutes / 60.0;
-                        agm.TimeOffset = dbLOffsetMin;
+                        agm.TimeOffset = offsetHours + offsetMinutes / 60.0;
                     }
                     catch (Exception)
                     {
