@@ -1003,8 +1003,7 @@ $lorvenor,PARAM,41,<FactoryID>*/
             else
             {
                 // The age is taken as a number of seconds, e.g. 125 becomes 00:02:05.
-                TimeSpan ts = new TimeSpan(0,0,e.Message.AgeOfLastFix);
-                agm.TimeSinceLastGPSFix = ts;
+                agm.TimeSinceLastGPSFix = new TimeSpan(0,0,e.Message.AgeOfLastFix);
             }
             if (NMEA_CURRENTTIMEReceived != null)
             {
