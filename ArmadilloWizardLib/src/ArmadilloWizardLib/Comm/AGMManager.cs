@@ -213,7 +213,7 @@ namespace ArmadilloWizardLib.Comm
         public static int AGM_TIMEOUT_CMD = 1000;
         public static int AGM_TIMEOUT_FORMAT = 30000;
         public static int AGM_RETRY_COUNT = 3;
-        public static int DOWNLOAD_BUF_SIZE = 1029;
+        public static int DOWNLOAD_BUF_SIZE = AGMInfo.BUF_SIZE;
 
         
         
