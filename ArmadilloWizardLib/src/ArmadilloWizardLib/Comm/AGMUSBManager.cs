@@ -330,7 +330,7 @@ namespace ArmadilloWizardLib.Comm
         {
             if (port.Length == 0) return false;
             
-            USBAGMInfo pPort = null;
+            USBAGMInfo agm = null;
 			SerialPort serialPort = null;
 			
 
@@ -338,7 +338,7 @@ namespace ArmadilloWizardLib.Comm
             {
                 if (p.Value.PortName == port)
                 {
-                    pPort = p.Key;
+                    agm = p.Key;
                     serialPort = p.Value;
                     if (p.Value.IsOpen)
                     {
@@ -346,35 +346,35 @@ namespace ArmadilloWizardLib.Comm
                         // so an earlier reply cannot pass the check.
                         p.Value.Close();
                     }
-                    lock (agmPorts) this.agmPorts[pPort] = pPort.serialPort = new SerialPort(port);
-                    pPort.Mode = "";
+                    lock (agmPorts) this.agmPorts[agm] = agm.serialPort = new SerialPort(port);
+                    agm.Mode = "";
                     break;
                 }
             }
-            if (pPort == null)
+            if (agm == null)
             {
                 serialPort = new SerialPort(port);
-                pPort = new USBAGMInfo(serialPort);
-                lock (agmPorts) agmPorts[pPort] = serialPort;
+                agm = new USBAGMInfo(serialPort);
+                lock (agmPorts) agmPorts[agm] = serialPort;
 
-                this.AddAGMToCache(pPort);
+                this.AddAGMToCache(agm);
 				
 
             }
 
 
-            if (!OpenPort(pPort))
+            if (!OpenPort(agm))
             {
-                ApplicationLogger.Instance.Log("Failed to open the port [" + pPort.AGMName + "]", ApplicationLogger.Severity.ERROR);
+                ApplicationLogger.Instance.Log("Failed to open the port [" + agm.AGMName + "]", ApplicationLogger.Severity.ERROR);
                 return false;
             }
 			
             bool goodPort = false;
             // The device must both accept the config command and signal its reply within
             // AGM_TIMEOUT_CMD.
-            if (SetConfigMode(pPort) && pPort.evtConfigReceived.WaitOne(AGM_TIMEOUT_CMD))
+            if (SetConfigMode(agm) && agm.evtConfigReceived.WaitOne(AGM_TIMEOUT_CMD))
             {
-                if (pPort.Mode == "Config Utility")
+                if (agm.Mode == "Config Utility")
                     goodPort = true;
                 else
                     goodPort = false;
@@ -383,10 +383,10 @@ namespace ArmadilloWizardLib.Comm
             {
                 // On success the port stays open and the name is requested; on failure the port is
                 // closed.
-                _GetAGMName(pPort);
+                _GetAGMName(agm);
             }
             else
-                ClosePort(pPort);
+                ClosePort(agm);
 
             return goodPort;
         }
