@@ -374,7 +374,7 @@ namespace ArmadilloWizardLib.Comm
             // AGM_TIMEOUT_CMD.
             if (SetConfigMode(agm) && agm.evtConfigReceived.WaitOne(AGM_TIMEOUT_CMD))
             {
-                if (agm.Mode == "Config Utility")
+                if (agm.Mode == AGMInfo.CONFIG_MODE)
                     goodPort = true;
                 else
                     goodPort = false;
