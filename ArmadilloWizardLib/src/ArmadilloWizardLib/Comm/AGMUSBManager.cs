@@ -475,29 +475,29 @@ namespace ArmadilloWizardLib.Comm
                 _stateAutoDetecting = true;
                 OnAGMDiscoveryStarted(this);
                 ApplicationLogger.Instance.Log("Getting Serial Ports...");
-                string[] p = SerialPort.GetPortNames();
+                string[] portNames = SerialPort.GetPortNames();
 
 
                 ApplicationLogger.Instance.Log("Sorting COM Ports...", ApplicationLogger.Severity.DEBUG);
-                HM_Util.SortComPorts(ref p);
+                HM_Util.SortComPorts(ref portNames);
 
-                for (int port = 0; port < p.Length; port++)
+                for (int i = 0; i < portNames.Length; i++)
                 {
                     // Skips a name equal to the one before it; the sort puts duplicates next to
                     // each other.
-                    if ((port > 0) && (p[port] == p[port - 1])) continue;
+                    if ((i > 0) && (portNames[i] == portNames[i - 1])) continue;
                     
-                    ApplicationLogger.Instance.Log("Testing COM Port: [" + p[port] + "]", ApplicationLogger.Severity.DEBUG);
-                    if (_TestPort(p[port]))
+                    ApplicationLogger.Instance.Log("Testing COM Port: [" + portNames[i] + "]", ApplicationLogger.Severity.DEBUG);
+                    if (_TestPort(portNames[i]))
                     {
                         // _TestPort registers the device, so a null here only happens if the map
                         // changed in between.
-                        USBAGMInfo agm = _GetUSBAGM(p[port]);
+                        USBAGMInfo agm = _GetUSBAGM(portNames[i]);
                         
 
                         if (agm == null)
                         {
-                            SerialPort sp = new SerialPort(p[port]);
+                            SerialPort sp = new SerialPort(portNames[i]);
                             agm = new USBAGMInfo(sp);
                             AddDetectedAGM(agm);
                         }
