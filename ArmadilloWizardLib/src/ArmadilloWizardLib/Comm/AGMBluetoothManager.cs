@@ -89,17 +89,17 @@ namespace ArmadilloWizardLib.Comm
         /// Subscribes device_Error only when the device is first added, so a device already in the
         /// map never gets a second handler.
         /// </summary>
-        public void CreateAGMInCache(Device agm)
+        public void CreateAGMInCache(Device btDevice)
         {
-            if (agm == null)
+            if (btDevice == null)
                 return;
 
-            if (!agmDeviceInfo.ContainsKey(agm))
+            if (!agmDeviceInfo.ContainsKey(btDevice))
             {
-                RemoteDevice device = (RemoteDevice)agm;
+                RemoteDevice device = (RemoteDevice)btDevice;
                 device.Error += new BlueToolsEventHandler(device_Error);
                 BluetoothAGMInfo info = new BluetoothAGMInfo(device);
-                agmDeviceInfo.Add(agm, info);
+                agmDeviceInfo.Add(btDevice, info);
             }
         }
 
