@@ -142,7 +142,7 @@ namespace ArmadilloWizardLib.Comm
     /// <summary>
     /// Carries the Franson BlueTools device together with its event arguments.
     /// </summary>
-    public delegate void BluetoothDeviceHandler(object sender, Device agm, BlueToolsEventArgs eventArgs);
+    public delegate void BluetoothDeviceHandler(object sender, Device device, BlueToolsEventArgs eventArgs);
     public delegate void BluetoothEventHandler(object sender, BlueToolsEventArgs eventArgs);
 
     public delegate void AGMInfoHandler(object sender, AGMInfo agm);
