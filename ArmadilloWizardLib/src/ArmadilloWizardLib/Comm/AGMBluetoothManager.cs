@@ -108,14 +108,14 @@ namespace ArmadilloWizardLib.Comm
             if (_myStore == null)
                 return;
 
-            // This local hides the agmDeviceInfo field; the stored map is copied into a new
-            // dictionary before the loop because AddAGMToCache changes and re-stores the field.
-            Dictionary<Device, BluetoothAGMInfo> agmDeviceInfo = null;
+            // The stored map is copied into a new dictionary before the loop because
+            // AddAGMToCache changes and re-stores the agmDeviceInfo field.
+            Dictionary<Device, BluetoothAGMInfo> storedDeviceInfo = null;
             if (_myStore.HasData(STORE_AREA, KEY_BLUETOOTH_DEVICES))
             {
                 try
                 {
-                    agmDeviceInfo = new Dictionary<Device, BluetoothAGMInfo>(
+                    storedDeviceInfo = new Dictionary<Device, BluetoothAGMInfo>(
                         (Dictionary<Device, BluetoothAGMInfo>)_myStore.GetData(STORE_AREA, KEY_BLUETOOTH_DEVICES));
                 }
                 catch (Exception)
@@ -123,9 +123,9 @@ namespace ArmadilloWizardLib.Comm
                 }
             }
 
-            if (agmDeviceInfo != null)
+            if (storedDeviceInfo != null)
             {
-                foreach (KeyValuePair<Device, BluetoothAGMInfo> info in agmDeviceInfo)
+                foreach (KeyValuePair<Device, BluetoothAGMInfo> info in storedDeviceInfo)
                 {
                     // Restored devices always start in NMEA command mode, whatever mode was saved.
                     info.Value.dataMode = DATA_MODE.NMEA_COMMANDS;
