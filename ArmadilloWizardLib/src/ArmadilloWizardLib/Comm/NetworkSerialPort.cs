@@ -93,7 +93,7 @@ namespace ArmadilloWizardLib.Comm
             // Four zero bytes give the IPv4 "any" address; a caller must supply a real address
             // before Connect can reach a device.
             _IP = new IPAddress(new byte[4]);
-            _Port = 8888;
+            _Port = NetworkAGMInfo.ARMADILLO_AGM_PORT;
 
             _tcp = new TcpClient();
         }
