@@ -166,7 +166,7 @@ namespace ArmadilloWizardLib.Comm
 				// The address offered comes from the AGMNetworkDefaultIP setting when it is set.
 				string defaultIP	= ConfigurationManager.AppSettings[SETTING_DEFAULT_IP];
 				dlgEnterIP.IP		= System.Net.IPAddress.Parse(String.IsNullOrEmpty(defaultIP) ? "203.0.113.10" : defaultIP);
-				dlgEnterIP.Port		= 8888;
+				dlgEnterIP.Port		= NetworkAGMInfo.ARMADILLO_AGM_PORT;
 				DialogResult res	= dlgEnterIP.ShowDialog();
 				if (res != DialogResult.OK) return false;
 
