@@ -296,8 +296,8 @@ namespace ArmadilloWizardLib.Comm
 			if (agm == null) return false;
 
 			bool			fok		= true;
-			ASCIIEncoding	u		= new ASCIIEncoding();
-			string			scmd	= u.GetString(cmd);
+			ASCIIEncoding	ascii	= new ASCIIEncoding();
+			string			scmd	= ascii.GetString(cmd);
 
 			string			log		= agm.AGMName + ": " + agm.networkPort.ToString()
 								+ ": Sending Command: " + scmd;
