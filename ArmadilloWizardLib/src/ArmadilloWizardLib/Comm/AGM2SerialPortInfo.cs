@@ -57,7 +57,7 @@ namespace ArmadilloWizardLib.Comm
         #endregion
 
         /// <summary>
-        /// Not used in the code shown.
+        /// Not used.
         /// </summary>
         protected int _ctr;
 
