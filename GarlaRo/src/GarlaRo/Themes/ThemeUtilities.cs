@@ -81,9 +81,9 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.ButtonColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ButtonForeColor;
-				backColorPressed = (Color)_themeManager.CurrentTheme.ButtonColorPressed;
+				backColor = _themeManager.CurrentTheme.ButtonColor;
+				foreColor = _themeManager.CurrentTheme.ButtonForeColor;
+				backColorPressed = _themeManager.CurrentTheme.ButtonColorPressed;
 			}
 			btn.BackColor = backColor;
 			btn.Appearance.BackColor = backColor;
@@ -113,9 +113,9 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.BackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ButtonForeColor;
-				backColorPressed = (Color)_themeManager.CurrentTheme.ButtonColorPressed;
+				backColor = _themeManager.CurrentTheme.BackColor;
+				foreColor = _themeManager.CurrentTheme.ButtonForeColor;
+				backColorPressed = _themeManager.CurrentTheme.ButtonColorPressed;
 			}
 			btn.BackColor = backColor;
 			btn.Appearance.BackColor = backColor;
@@ -141,8 +141,8 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.ButtonColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ButtonForeColor;
+				backColor = _themeManager.CurrentTheme.ButtonColor;
+				foreColor = _themeManager.CurrentTheme.ButtonForeColor;
 			}
 			groupBox.HeaderAppearance.BackColor = backColor;
 			groupBox.HeaderAppearance.ForeColor = foreColor;
@@ -160,9 +160,9 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.ButtonColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ButtonForeColor;
-				forecolor_main = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColor = _themeManager.CurrentTheme.ButtonColor;
+				foreColor = _themeManager.CurrentTheme.ButtonForeColor;
+				forecolor_main = _themeManager.CurrentTheme.ForeColor;
 			}
 			groupBox.Appearance.ForeColor = foreColor;
 			groupBox.HeaderAppearance.ForeColor = forecolor_main;
@@ -176,12 +176,12 @@ namespace GarlaRo.Themes
 			Color fillColor2 = SystemColors.Control;
 			if (_themeManager.CurrentTheme != null)
 			{
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 				// The unfilled part and the gradient end share ProgressBarColorRight. The fill
 				// therefore blends from the left colour into the background.
-				backColor = (Color)_themeManager.CurrentTheme.ProgressBarColorRight;
-				fillColor = (Color)_themeManager.CurrentTheme.ProgressBarColorLeft;
-				fillColor2 = (Color)_themeManager.CurrentTheme.ProgressBarColorRight;
+				backColor = _themeManager.CurrentTheme.ProgressBarColorRight;
+				fillColor = _themeManager.CurrentTheme.ProgressBarColorLeft;
+				fillColor2 = _themeManager.CurrentTheme.ProgressBarColorRight;
 			}
 			progressBar.Appearance.ForeColor = foreColor;
 			progressBar.FillAppearance.ForeColor = foreColor;
@@ -200,11 +200,11 @@ namespace GarlaRo.Themes
 				// updates.
 				if (numericEditor.ReadOnly || ! numericEditor.Enabled)
 				{
-					backColor = (Color)_themeManager.CurrentTheme.DataEntryBackColorReadOnly;
+					backColor = _themeManager.CurrentTheme.DataEntryBackColorReadOnly;
 				}
 				else
 				{
-					backColor = (Color)_themeManager.CurrentTheme.DataEntryBackColor;
+					backColor = _themeManager.CurrentTheme.DataEntryBackColor;
 				}
 			}
 			numericEditor.Appearance.BackColor = backColor;
@@ -218,9 +218,9 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColorHighlight = (Color)_themeManager.CurrentTheme.ButtonColorPressed;
-				backColor = (Color)_themeManager.CurrentTheme.BackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ButtonForeColor;
+				backColorHighlight = _themeManager.CurrentTheme.ButtonColorPressed;
+				backColor = _themeManager.CurrentTheme.BackColor;
+				foreColor = _themeManager.CurrentTheme.ButtonForeColor;
 			}
 			tabControl.Appearance.BackColor = backColor;
 			tabControl.HotTrackAppearance.BackColor = backColorHighlight;
@@ -238,12 +238,12 @@ namespace GarlaRo.Themes
 			Color highLightForeColor = Color.White;
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.ListBoxBackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColor = _themeManager.CurrentTheme.ListBoxBackColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 				// ListHighlightBackColor serves as the border, background and hot-track colour of
 				// selected nodes, so the border does not stand out from the fill.
-				borderColor = (Color)_themeManager.CurrentTheme.ListHighlightBackColor;
-				highLightForeColor = (Color)_themeManager.CurrentTheme.ListHighlightForeColor;
+				borderColor = _themeManager.CurrentTheme.ListHighlightBackColor;
+				highLightForeColor = _themeManager.CurrentTheme.ListHighlightForeColor;
 
 			}
 			tree.Appearance.BackColor = backColor;
@@ -313,8 +313,8 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.BackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColor = _themeManager.CurrentTheme.BackColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 			btn.BackColor = backColor;
 			btn.ForeColor = foreColor;
@@ -327,7 +327,7 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 			label.ForeColor = foreColor;
 		}
@@ -342,7 +342,7 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 			pic.BackColor = backColor;
 			pic.ForeColor = foreColor;
@@ -356,8 +356,8 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.BackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColor = _themeManager.CurrentTheme.BackColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 			form.BackColor = backColor;
 			form.ForeColor = foreColor;
@@ -372,8 +372,8 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				linkColor  = (Color)_themeManager.CurrentTheme.LinkColor;
-				linkColor2  = (Color)_themeManager.CurrentTheme.LinkColor;
+				linkColor  = _themeManager.CurrentTheme.LinkColor;
+				linkColor2  = _themeManager.CurrentTheme.LinkColor;
 			}
 			link.LinkColor = linkColor;
 			link.VisitedLinkColor = linkColor2;
@@ -385,7 +385,7 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.ListBoxBackColor;
+				backColor = _themeManager.CurrentTheme.ListBoxBackColor;
 			}
 			listbox.BackColor = backColor;
 		}
@@ -406,11 +406,11 @@ namespace GarlaRo.Themes
 				// editor.
 				if (textbox.ReadOnly || ! textbox.Enabled)
 				{
-					color = (Color)_themeManager.CurrentTheme.DataEntryBackColorReadOnly;
+					color = _themeManager.CurrentTheme.DataEntryBackColorReadOnly;
 				}
 				else
 				{
-					color = (Color)_themeManager.CurrentTheme.DataEntryBackColor;	
+					color = _themeManager.CurrentTheme.DataEntryBackColor;	
 				}
 			}
 			textbox.BackColor = color;
@@ -422,8 +422,8 @@ namespace GarlaRo.Themes
 			Color forecolor = SystemColors.ControlText;
 			if (_themeManager.CurrentTheme != null)
 			{
-				color = (Color)_themeManager.CurrentTheme.BackColor;
-				forecolor = (Color)_themeManager.CurrentTheme.ForeColor;
+				color = _themeManager.CurrentTheme.BackColor;
+				forecolor = _themeManager.CurrentTheme.ForeColor;
 			}
 			checkbox.BackColor = color;
 			checkbox.ForeColor = forecolor;
@@ -436,8 +436,8 @@ namespace GarlaRo.Themes
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColor = (Color)_themeManager.CurrentTheme.BackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColor = _themeManager.CurrentTheme.BackColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 			combobox.BackColor = backColor;
 			combobox.ForeColor = foreColor;
