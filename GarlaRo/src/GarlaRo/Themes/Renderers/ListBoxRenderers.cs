@@ -87,10 +87,10 @@ namespace GarlaRo.Themes.Renderers
 
 			if (_themeManager.CurrentTheme != null)
 			{
-				backColorHighlight = (Color)_themeManager.CurrentTheme.ListHighlightBackColor;
-				foreColorHighlight = (Color)_themeManager.CurrentTheme.ListHighlightForeColor;
-				backColor = (Color)_themeManager.CurrentTheme.ListBoxBackColor;
-				foreColor = (Color)_themeManager.CurrentTheme.ForeColor;
+				backColorHighlight = _themeManager.CurrentTheme.ListHighlightBackColor;
+				foreColorHighlight = _themeManager.CurrentTheme.ListHighlightForeColor;
+				backColor = _themeManager.CurrentTheme.ListBoxBackColor;
+				foreColor = _themeManager.CurrentTheme.ForeColor;
 			}
 
 			// Hot-lit, focused and selected items all get the same highlight colours. The order of
