@@ -164,16 +164,16 @@ namespace GarlaRo.Themes.Renderers
 		public override void Render(Graphics g, Rectangle bounds, ref Brush textBrush)
 		{
 
-			Rectangle rect1 = bounds;
+			Rectangle filledRect = bounds;
 			// The fill is clamped to the full width. For example, a width of 200 with Percent 1.3
 			// gives 200 rather than 260. A negative Percent is not clamped.
-			rect1.Width = (int)Math.Min(bounds.Width, ((double)(bounds.Width) * _percent));
+			filledRect.Width = (int)Math.Min(bounds.Width, ((double)(bounds.Width) * _percent));
 
-			Rectangle rect2 = bounds;
+			Rectangle remainderRect = bounds;
 			// For example, a width of 200 at 0.25 gives a 50 pixel fill and a 150 pixel remainder
 			// starting at X+50.
-			rect2.Width = bounds.Width - rect1.Width; // the remainder
-			rect2.X = rect1.Left + rect1.Width;
+			remainderRect.Width = bounds.Width - filledRect.Width; // the remainder
+			remainderRect.X = filledRect.Left + filledRect.Width;
 
 
 			// Transparent turns off the fill or the text colour override.
@@ -181,7 +181,7 @@ namespace GarlaRo.Themes.Renderers
 			{
 				using (SolidBrush b = new SolidBrush(_selectedHighlightColor))
 				{
-					g.FillRectangle(b, rect1);
+					g.FillRectangle(b, filledRect);
 				}
 			}
 			if (_selectedTextColor != Color.Transparent)
@@ -192,7 +192,7 @@ namespace GarlaRo.Themes.Renderers
 
 			// The base class renders only into the unfilled remainder, so its text starts after
 			// the progress fill.
-			base.Render(g, rect2, ref textBrush);
+			base.Render(g, remainderRect, ref textBrush);
 		}
 	}
 }
