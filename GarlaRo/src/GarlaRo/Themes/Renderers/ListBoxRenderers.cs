@@ -167,7 +167,7 @@ namespace GarlaRo.Themes.Renderers
 			Rectangle filledRect = bounds;
 			// The fill is clamped to the full width. For example, a width of 200 with Percent 1.3
 			// gives 200 rather than 260. A negative Percent is not clamped.
-			filledRect.Width = (int)Math.Min(bounds.Width, ((double)(bounds.Width) * _percent));
+			filledRect.Width = (int)Math.Min(bounds.Width, (bounds.Width * _percent));
 
 			Rectangle remainderRect = bounds;
 			// For example, a width of 200 at 0.25 gives a 50 pixel fill and a 150 pixel remainder
