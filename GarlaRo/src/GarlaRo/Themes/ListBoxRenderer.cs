@@ -105,7 +105,7 @@ namespace GarlaRo.Themes
                     //Custom Highlight on ProgressListBoxRenderItem
                     if (HM_Util.IsSubclassOfRawGeneric(typeof(Renderers.ProgressListBoxRenderItem), lb.Items[e.Index].GetType()))
                     {
-                        Renderers.ProgressListBoxRenderItem proRItem = (Renderers.ProgressListBoxRenderItem)(object)rItem;
+                        Renderers.ProgressListBoxRenderItem proRItem = (Renderers.ProgressListBoxRenderItem)rItem;
                         proRItem.textColor = forecolor;
                         // Unselected progress items always get the list background as their base
                         // colour, whatever the NoSelection setting is.
