@@ -17,7 +17,7 @@ namespace GarlaRo.Themes
         /// <summary>
         /// Owner-draw handler for a ListBox DrawItem event. The sender is cast to ListBox without a
         /// check, so it must be attached only to list boxes. Text is drawn with
-        /// selectedForecolorBrush, which stays black unless a branch below replaces it.
+        /// textBrush, which stays black unless a branch below replaces it.
         /// </summary>
         public virtual void ListBox_Custom_DrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
         {
@@ -35,7 +35,7 @@ namespace GarlaRo.Themes
             Color highlightColor = Color.Blue;
             Color forecolor = Color.White;
 
-            Brush selectedForecolorBrush = Brushes.Black;
+            Brush textBrush = Brushes.Black;
 
             // A Tag of exactly "NoSelection" paints selected rows with the list background instead
             // of the highlight. Tag must be null or a string, because any other object makes this
@@ -72,7 +72,7 @@ namespace GarlaRo.Themes
                     e.DrawBackground();
                     // The brush is passed by ref so Render can supply the brush used for the text
                     // drawn below.
-                    rItem.Render(e.Graphics, e.Bounds, ref selectedForecolorBrush);
+                    rItem.Render(e.Graphics, e.Bounds, ref textBrush);
                 }
                 else
                 {
@@ -83,7 +83,7 @@ namespace GarlaRo.Themes
                         {
                             e.Graphics.FillRectangle(brush, e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         }
-                        selectedForecolorBrush = new SolidBrush(forecolor);
+                        textBrush = new SolidBrush(forecolor);
                     }
                     else
                     {
@@ -92,7 +92,7 @@ namespace GarlaRo.Themes
                             e.Graphics.FillRectangle(brush, e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                         }
                         // The row is drawn as unselected, so its text keeps the plain black brush.
-                        selectedForecolorBrush = Brushes.Black;
+                        textBrush = Brushes.Black;
                     }
                 }
             }
@@ -124,7 +124,7 @@ namespace GarlaRo.Themes
                     }
 
                     e.DrawBackground();
-                    rItem.Render(e.Graphics, e.Bounds, ref selectedForecolorBrush);
+                    rItem.Render(e.Graphics, e.Bounds, ref textBrush);
                 }
                 else
                 {
@@ -151,13 +151,13 @@ namespace GarlaRo.Themes
             // render items.
             e.Graphics.DrawString(value,                            // Item text to show
                                     e.Font,                         // Font bind to the Item
-                                    selectedForecolorBrush,                    // Font color
+                                    textBrush,                      // Font color
                                     e.Bounds,                       // Boarder
                                     StringFormat.GenericDefault);   // Display format
             // A brush made for this row, here or by a render item, is released once the text is drawn.
-            if (selectedForecolorBrush != Brushes.Black)
+            if (textBrush != Brushes.Black)
             {
-                selectedForecolorBrush.Dispose();
+                textBrush.Dispose();
             }
             e.DrawFocusRectangle();
         }
