@@ -48,8 +48,8 @@ namespace GarlaRo.Themes
         /// </summary>
         protected override void OnRenderSeparator(ToolStripSeparatorRenderEventArgs e)
         {
-            //for max margin setting
-            int maxmargin = 10;
+            //for min margin setting
+            int minMargin = 10;
 
             Color _foreColor = SystemColors.ControlText;
             
@@ -65,9 +65,9 @@ namespace GarlaRo.Themes
             {
                 g.FillRectangle(
                         _border,
-                        System.Math.Max(e.Item.Padding.Left, maxmargin),
+                        System.Math.Max(e.Item.Padding.Left, minMargin),
                         0,
-                        e.Item.Bounds.Width - System.Math.Max(e.Item.Padding.Left, maxmargin) - System.Math.Max(e.Item.Padding.Right, maxmargin),
+                        e.Item.Bounds.Width - System.Math.Max(e.Item.Padding.Left, minMargin) - System.Math.Max(e.Item.Padding.Right, minMargin),
                       1);
             }
             base.OnRenderSeparator(e);
