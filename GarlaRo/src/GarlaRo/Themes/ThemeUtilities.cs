@@ -368,15 +368,15 @@ namespace GarlaRo.Themes
 				// The theme supplies a single LinkColor for both the visited and unvisited states,
 				// so visited links look the same as unvisited ones.
 				Color linkColor = Color.Blue;
-			Color linkColor2 = Color.Brown;
+			Color visitedLinkColor = Color.Brown;
 
 			if (_themeManager.CurrentTheme != null)
 			{
 				linkColor  = _themeManager.CurrentTheme.LinkColor;
-				linkColor2  = _themeManager.CurrentTheme.LinkColor;
+				visitedLinkColor  = _themeManager.CurrentTheme.LinkColor;
 			}
 			link.LinkColor = linkColor;
-			link.VisitedLinkColor = linkColor2;
+			link.VisitedLinkColor = visitedLinkColor;
 		}
 
 		private static void SetupThemeForWinformsControl(ListBox listbox)
