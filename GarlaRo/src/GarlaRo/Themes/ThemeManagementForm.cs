@@ -378,17 +378,17 @@ namespace GarlaRo.Themes
             if (mFrm.ShowYesNo(this, "Delete Theme", "Are you sure you'd like to permenantly delete this theme?", MessageForm.MessageFormType.Warning) != DialogResult.Yes)
                 return;
 
-            ApplicationTheme deletewin = _GetSelectedTheme();
-            _themeMgr.Remove(deletewin);
+            ApplicationTheme deletedTheme = _GetSelectedTheme();
+            _themeMgr.Remove(deletedTheme);
             // The theme file is deleted at OK or Apply, so Cancel can still restore it.
-            _deletedThemes.Add(deletewin);
+            _deletedThemes.Add(deletedTheme);
             _themesAreDirty = true;
 
             // The index is read before removal and then clamped to the new last item. Deleting
             // index 2 of 3 leaves 2 items and selects index 1. Deleting the only item gives -1,
             // which clears the header and disables editing.
-            int index = ListBox_Themes.Items.IndexOf(deletewin);
-            ListBox_Themes.Items.Remove(deletewin);
+            int index = ListBox_Themes.Items.IndexOf(deletedTheme);
+            ListBox_Themes.Items.Remove(deletedTheme);
 
             if (index > (ListBox_Themes.Items.Count - 1))
                 index = ListBox_Themes.Items.Count - 1;
