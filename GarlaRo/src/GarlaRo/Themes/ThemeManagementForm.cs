@@ -494,7 +494,7 @@ namespace GarlaRo.Themes
 		private void TextBox_ThemeName_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			//allow backpace
-			if (e.KeyChar == 8)
+			if (e.KeyChar == (char)Keys.Back)
 				return;
 
 			//make sure char is valid
