@@ -300,45 +300,45 @@ namespace GarlaRo.Dialogs
                 return (DialogResult)Invoke(new Invoke_ShowModal(_ShowYesNoCancel), new Object[] { owner, title, message });
             }
 
-            Infragistics.Win.Misc.UltraButton newBtn = new Infragistics.Win.Misc.UltraButton();
-            newBtn.Parent = this;
-            newBtn.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            newBtn.Width = Button_OK.Width;
-            newBtn.Height = Button_OK.Height;
-            newBtn.Margin = Button_OK.Margin;
-            newBtn.DialogResult = DialogResult.Cancel;
-            newBtn.Location = new Point(266, 287 - 196);
-            newBtn.Name = "Button_Cancel";
-            newBtn.SupportThemes = false;
-            newBtn.Text = "Cancel";
+            Infragistics.Win.Misc.UltraButton cancelBtn = new Infragistics.Win.Misc.UltraButton();
+            cancelBtn.Parent = this;
+            cancelBtn.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            cancelBtn.Width = Button_OK.Width;
+            cancelBtn.Height = Button_OK.Height;
+            cancelBtn.Margin = Button_OK.Margin;
+            cancelBtn.DialogResult = DialogResult.Cancel;
+            cancelBtn.Location = new Point(266, 287 - 196);
+            cancelBtn.Name = "Button_Cancel";
+            cancelBtn.SupportThemes = false;
+            cancelBtn.Text = "Cancel";
 
-            newBtn.Left = this.Button_OK.Left - this.Button_OK.Margin.Left - newBtn.Width;
-            newBtn.Top = this.Button_OK.Top;
+            cancelBtn.Left = this.Button_OK.Left - this.Button_OK.Margin.Left - cancelBtn.Width;
+            cancelBtn.Top = this.Button_OK.Top;
             
-            Infragistics.Win.Misc.UltraButton newBtn2 = new Infragistics.Win.Misc.UltraButton();
-            newBtn2.Parent = this;
-            newBtn2.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-            newBtn2.Width = Button_OK.Width;
-            newBtn2.Height = Button_OK.Height;
-            newBtn2.Margin = Button_OK.Margin;
-            newBtn2.DialogResult = DialogResult.Yes;
-            newBtn2.Location = new Point(266, 287 - 196);
-            newBtn2.Name = "Button_Yes";
-            newBtn2.SupportThemes = false;
-            newBtn2.Text = "Yes";
+            Infragistics.Win.Misc.UltraButton yesBtn = new Infragistics.Win.Misc.UltraButton();
+            yesBtn.Parent = this;
+            yesBtn.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            yesBtn.Width = Button_OK.Width;
+            yesBtn.Height = Button_OK.Height;
+            yesBtn.Margin = Button_OK.Margin;
+            yesBtn.DialogResult = DialogResult.Yes;
+            yesBtn.Location = new Point(266, 287 - 196);
+            yesBtn.Name = "Button_Yes";
+            yesBtn.SupportThemes = false;
+            yesBtn.Text = "Yes";
 
-            newBtn2.Left = newBtn.Left - newBtn.Margin.Left - newBtn2.Width;
-            newBtn2.Top = newBtn.Top;
+            yesBtn.Left = cancelBtn.Left - cancelBtn.Margin.Left - yesBtn.Width;
+            yesBtn.Top = cancelBtn.Top;
 
 
             this.Button_OK.Text = "No";
             this.Button_OK.DialogResult = DialogResult.No;
 
-            newBtn2.TabIndex = 1;
-            newBtn.TabIndex = 2;
+            yesBtn.TabIndex = 1;
+            cancelBtn.TabIndex = 2;
             Button_OK.TabIndex = 3;
 
-            newBtn2.Focus();
+            yesBtn.Focus();
 
             GarlaRo.Themes.Utility.SetupThemeForInfragisticsControls(this);
             return _ShowModal(owner, title, message);
