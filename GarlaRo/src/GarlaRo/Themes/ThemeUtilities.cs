@@ -234,7 +234,7 @@ namespace GarlaRo.Themes
 			Color foreColor = SystemColors.WindowText;
 			// The defaults mimic the usual selection colours: Blue behind the selection, White
 			// text.
-			Color borderColor = Color.Blue;
+			Color highLightBackColor = Color.Blue;
 			Color highLightForeColor = Color.White;
 			if (_themeManager.CurrentTheme != null)
 			{
@@ -242,19 +242,19 @@ namespace GarlaRo.Themes
 				foreColor = _themeManager.CurrentTheme.ForeColor;
 				// ListHighlightBackColor serves as the border, background and hot-track colour of
 				// selected nodes, so the border does not stand out from the fill.
-				borderColor = _themeManager.CurrentTheme.ListHighlightBackColor;
+				highLightBackColor = _themeManager.CurrentTheme.ListHighlightBackColor;
 				highLightForeColor = _themeManager.CurrentTheme.ListHighlightForeColor;
 
 			}
 			tree.Appearance.BackColor = backColor;
 			tree.Appearance.ForeColor = foreColor;
-			tree.Override.SelectedNodeAppearance.BorderColor = borderColor;
-			tree.Override.SelectedNodeAppearance.BackColor = borderColor;
+			tree.Override.SelectedNodeAppearance.BorderColor = highLightBackColor;
+			tree.Override.SelectedNodeAppearance.BackColor = highLightBackColor;
 			tree.Override.SelectedNodeAppearance.ForeColor = highLightForeColor;
 			tree.Override.HotTracking = DefaultableBoolean.True;
 			// Hot-tracked nodes are shown by colour only. Underlining is switched off explicitly.
 			tree.Override.HotTrackingNodeAppearance.FontData.Underline = DefaultableBoolean.False;
-			tree.Override.HotTrackingNodeAppearance.BackColor = borderColor;
+			tree.Override.HotTrackingNodeAppearance.BackColor = highLightBackColor;
 			tree.Override.HotTrackingNodeAppearance.ForeColor = highLightForeColor;
 		}
 
