@@ -24,7 +24,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         /// _currentAGMTime_GMT plus OffsetHours; the picker's bounds and default value come from
         /// this.
         /// </summary>
-        private DateTime _currentAGMTime_UTC = DateTime.MinValue;
+        private DateTime _currentAGMTime_Local = DateTime.MinValue;
         /// <summary>
         /// Once the user edits the picker, later time or offset changes move only its bounds, not
         /// its value.
@@ -60,13 +60,13 @@ namespace ArmadilloWizardLib.Wizard_Pages
         /// </summary>
         protected void _AdjustMaximums()
         {
-            if (_currentAGMTime_UTC > DateTime.MinValue)
+            if (_currentAGMTime_Local > DateTime.MinValue)
             {
                 // The old maximum is lifted first; a unit time more than 30 days past the old one
                 // would otherwise be a minimum above it, which the picker rejects.
                 dateTimePicker_WakeUpTime.MaxDate = DateTimePicker.MaximumDateTime;
-                dateTimePicker_WakeUpTime.MinDate = _currentAGMTime_UTC;
-                dateTimePicker_WakeUpTime.MaxDate = _currentAGMTime_UTC.AddDays(MAX_HIBERNATE_DAYS);
+                dateTimePicker_WakeUpTime.MinDate = _currentAGMTime_Local;
+                dateTimePicker_WakeUpTime.MaxDate = _currentAGMTime_Local.AddDays(MAX_HIBERNATE_DAYS);
             }
         }
         /// <summary>
@@ -125,12 +125,12 @@ namespace ArmadilloWizardLib.Wizard_Pages
                 if (dt_GMT == DateTime.MinValue)
                 {
                     // Special case of current agm time not being set
-                    _currentAGMTime_UTC = DateTime.MinValue;
+                    _currentAGMTime_Local = DateTime.MinValue;
                     dateTimePicker_WakeUpTime.Enabled = false;
                     return;
                 }
                 // For example, 12:00 with OffsetHours -5 gives 07:00.
-                _currentAGMTime_UTC = _currentAGMTime_GMT.AddHours(this.OffsetHours);
+                _currentAGMTime_Local = _currentAGMTime_GMT.AddHours(this.OffsetHours);
                 // Bounds come first because DateTimePicker rejects a Value outside
                 // MinDate..MaxDate. The guard also covers them, because a new MinDate can move
                 // the Value, which is no user choice either.
@@ -140,7 +140,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
                 {
                     // The guard keeps this default out of _wakeUpDate and
                     // _user_changed_wakeup_time.
-                    dateTimePicker_WakeUpTime.Value = _currentAGMTime_UTC;
+                    dateTimePicker_WakeUpTime.Value = _currentAGMTime_Local;
 
                 }
                 _programmatic_change = false;
