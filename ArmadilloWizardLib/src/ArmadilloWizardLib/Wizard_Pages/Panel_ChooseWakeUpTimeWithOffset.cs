@@ -174,7 +174,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         {
             if (_programmatic_change) return; 
             _user_changed_wakeup_time = true;
-            _wakeUpDate = (DateTime)dateTimePicker_WakeUpTime.Value;
+            _wakeUpDate = dateTimePicker_WakeUpTime.Value;
         }
 
 
