@@ -232,7 +232,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             // 
             this.Timer_AGMDetection.Interval = 500;
             this.Timer_AGMDetection.Tag = "0";
-            this.Timer_AGMDetection.Tick += new System.EventHandler(this.Timer_CommConnection_Tick);
+            this.Timer_AGMDetection.Tick += new System.EventHandler(this.Timer_AGMDetection_Tick);
             // 
             // ImageList_Timer_Air_Water
             // 

@@ -210,7 +210,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
 
             Utility.SetupThemeForInfragisticsControls(this);
         }
-        private void Timer_CommConnection_Tick(object sender, EventArgs e)
+        private void Timer_AGMDetection_Tick(object sender, EventArgs e)
         {
             // Tag starts as the string "0" from the designer, later holds an int or UInt16, so
             // Convert is used to read any of them.
@@ -312,7 +312,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             // Resets the frame and draws it once, so the indicator stops on the first frame, and
             // the next search goes on from frame 1.
             Timer_AGMDetection.Tag = 0;
-            Timer_CommConnection_Tick(this, null);
+            Timer_AGMDetection_Tick(this, null);
             base.Cursor = Cursors.Default;
             PanelMode = DETECTION_MODE.DONE_SEARCHING;
             _UpdateUI();
@@ -444,7 +444,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
         {
             Timer_AGMDetection.Enabled = false;
             Timer_AGMDetection.Tag = 0;
-            Timer_CommConnection_Tick(this, null);
+            Timer_AGMDetection_Tick(this, null);
             base.Cursor = Cursors.Default;
             PanelMode = DETECTION_MODE.DONE_SEARCHING;
             _UpdateUI();
