@@ -148,8 +148,7 @@ namespace ArmadilloWizardLib.Wizard_Pages
             {
                 cmd.Enabled = true;
                 // See if all entries are already checked
-                bool areAllChecked = ListBox_DetectedAGMs.SelectedIndices.Count == ListBox_DetectedAGMs.Items.Count;
-                cmd.Checked = areAllChecked;
+                cmd.Checked = ListBox_DetectedAGMs.SelectedIndices.Count == ListBox_DetectedAGMs.Items.Count;
             }
         }
         public void ClearAGMSelectionsHandler(WelreRex.Commands.Command cmd)
