@@ -126,8 +126,7 @@ namespace ArmadilloWizardLib.Wizard_Controllers
 
             // A fresh manager is built on each start, so ports selected in an earlier run are not
             // carried into this one.
-            AGM2COMManager comManager = new AGM2COMManager();
-            _SetAGMManager(comManager);
+            _SetAGMManager(new AGM2COMManager());
 
             this.currentPane = this.pane_ChooseAGMs;
             // This is the only pane, so Prev is turned off and Next is turned on at once.
