@@ -236,18 +236,18 @@ namespace ArmadilloWizardLib.Wizard_Controllers
             // stopped by the abort below.
             _stopThreads = true;
             int timeout = 0;
-            bool bTimeout = false;
+            bool bAllDone = false;
 
-            while (!bTimeout)
+            while (!bAllDone)
             {
                 // Assume all threads are done until one is found alive. An empty list ends the
                 // loop after a single 50 ms sleep.
-                bTimeout = true;
+                bAllDone = true;
                 foreach (System.Threading.Thread thread in _threads)
                 {
                     if (thread.IsAlive)
                     {
-                        bTimeout = false;
+                        bAllDone = false;
                         break;
                     }
                 }
