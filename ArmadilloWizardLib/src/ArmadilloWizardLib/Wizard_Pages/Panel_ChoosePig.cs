@@ -35,8 +35,8 @@ namespace ArmadilloWizardLib.Wizard_Pages
             LiveMap_Pig old = SelectedPig;
             // Reset the combo box.
             comboBox_Pig.Items.Clear();
-            foreach (LiveMap_Pig r in list)
-                comboBox_Pig.Items.Add(r);
+            foreach (LiveMap_Pig pig in list)
+                comboBox_Pig.Items.Add(pig);
 
             // Set the selection, if needed.
             if (old != null)
@@ -49,8 +49,8 @@ namespace ArmadilloWizardLib.Wizard_Pages
                 return (List<LiveMap_Pig>)this.Invoke(new ListPigsHandler_Get(_GetPigs));
 
             List<LiveMap_Pig> retList = new List<LiveMap_Pig>();
-            foreach (LiveMap_Pig r in comboBox_Pig.Items)
-                retList.Add(r);
+            foreach (LiveMap_Pig pig in comboBox_Pig.Items)
+                retList.Add(pig);
             return retList;
         }
 
@@ -106,12 +106,12 @@ namespace ArmadilloWizardLib.Wizard_Pages
             try
             {
                 // Update summary items based on the index selected.
-                LiveMap_Pig r = SelectedPig;
-                textBox_Notes.Text = r.Notes;
+                LiveMap_Pig pig = SelectedPig;
+                textBox_Notes.Text = pig.Notes;
 
                 // Fire the changed pig event.
                 if (PigChanged != null)
-                    PigChanged(r);
+                    PigChanged(pig);
 
             }
             catch (Exception ex)
